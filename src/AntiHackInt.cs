@@ -7,7 +7,7 @@ using UnityEngine;
 using System;
 public class AntiHackInt
 {
-    static Random _Random = new Random(DateTime.Now.Millisecond);
+    static System.Random _Random = new System.Random(DateTime.Now.Millisecond);
 
     uint m_foreInt;
     uint m_backInt;

@@ -10,7 +10,7 @@ using System;
 
 public class AntiHackIntArray
 {
-    static Random _Random = new Random(DateTime.Now.Millisecond);
+    static System.Random _Random = new System.Random(DateTime.Now.Millisecond);
     uint[] m_foreInt;
     uint[] m_backInt;
     uint m_xorKey;

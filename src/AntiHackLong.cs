@@ -7,7 +7,7 @@ using UnityEngine;
 using System;
 public class AntiHackLong
 {
-    static Random _Random = new Random(DateTime.Now.Millisecond);
+    static System.Random _Random = new System.Random(DateTime.Now.Millisecond);
 
     ulong m_foreInt;
     ulong m_backInt;

@@ -9,7 +9,7 @@ using System;
 
 public class AntiHackLongArray
 {
-    static Random _Random = new Random(DateTime.Now.Millisecond);
+    static System.Random _Random = new System.Random(DateTime.Now.Millisecond);
     ulong[] m_foreInt;
     ulong[] m_backInt;
     ulong m_xorKey;

@@ -80,12 +80,12 @@ public class UIPanelMain : MonoBehaviour {
 		
 		m_grid.repositionNow = true;
 
-		int maxAttProb = CommonDefine.GetLastAttProb(0) + 100;
-		int maxCriProb = CommonDefine.GetLastCriticalProb(null, 0);
-		int maxCriDamage = CommonDefine.GetLastCriticalDamagePoint(null, 0);
-		int currTDown = (int)CommonDefine.GetEnemyCoinPersent(0);
+		int maxAttProb = CommonDefine.GetLastAttProb(0, 0, 0, 0) + 100;
+		int maxCriProb = CommonDefine.GetLastCriticalProb(null, 0, 0, 0, 0);
+		int maxCriDamage = CommonDefine.GetLastCriticalDamagePoint(null, 0, 0, 0, 0);
+		int currTDown = (int)CommonDefine.GetEnemyCoinPersent(0, 0, 0, 0);
 		int maxEnergy = CommonDefine.GetLastMaxEnergyPoint();
-		int maxMoveSpeed	= CommonDefine.GetLastSwordMoveSpeed(0);
+		int maxMoveSpeed	= CommonDefine.GetLastSwordMoveSpeed(0, 0, 0, 0);
 		int discountReinforce = CommonDefine.GetLastDiscountReinforceCost();
 		int maxMana = CommonDefine.GetLastMaxManaPoint();
 		float materialDoubleHitProb = CommonDefine.GetLastMaterialDoubleHitProb();

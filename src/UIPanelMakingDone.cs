@@ -201,7 +201,7 @@ public class UIPanelMakingDone : UIPanelBasic {
         bool isInstalledFacebookApp = NativeBinding.AppInstalled("com.facebook.katana");
         if (isInstalledFacebookApp == false)
         {
-            GamePlay.Instance.ShowOneButtonMessagebox(Localization.Get("WarningMsg03"));
+            GameLobby.Instance.ShowOneButtonMessagebox(Localization.Get("WarningMsg03"));
             return;
         }
 

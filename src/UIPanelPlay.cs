@@ -307,7 +307,7 @@ public class UIPanelPlay : UIPanelBasic
 			if(listClient[i].isAlive(GClient.eType.Sword))
 			{
 				GSword sword = listClient[i] as GSword;
-				if(sword.GetState == GSword.eState.Ready && sword.isIntersect(ray))
+				if(sword.GetState == GSword.eState.Idle && sword.isIntersect(ray))
 				{
 					sword.BeginAttack();
 					return;

@@ -123,7 +123,7 @@ public class Server
     VoidDelegate mCallbackDisconnect;
     VoidDelegate mCallbackPrevDisconnect;
 
-    string mBaseUrl;
+    string mBaseUrl = DEFAULT_SERVER;
 
     /// <summary>
     /// Runs on the first access to Instance. It registers the paths and points WWWManager's timeout

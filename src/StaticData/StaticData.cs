@@ -26,6 +26,9 @@ namespace StaticData
             GetReward,
             Complete,
         };
+        public enum eType { Day = 1 };
+        public enum eIndex { IncMat = 0 };
+        public static class State { public const eState STATE0 = eState.Going, STATE1 = eState.GetReward; }
 
         public eState GetState()
         {

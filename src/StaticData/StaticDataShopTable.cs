@@ -5,6 +5,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace StaticData
 {
+    public enum ePrice { Free, Stone, Dollor }
     public class iShop
     {
         public int ID;

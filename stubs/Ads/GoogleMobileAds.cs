@@ -1,0 +1,56 @@
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once; a shown interstitial closes on the next frame.
+using System;
+using UnityEngine;
+using PnixCommon;
+
+namespace GoogleMobileAds.Api
+{
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize();
+    }
+
+    public enum AdPosition { Top }
+
+    public class BannerView
+    {
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
+        public void LoadAd(AdRequest request) { }
+        public void Show() { }
+        public void Hide() { }
+    }
+
+    public class InterstitialAd
+    {
+        public static bool TestFail;
+        bool loaded;
+
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        static InterstitialAd() { Engine.OnReset += () => TestFail = false; }
+
+        public InterstitialAd(string adUnitId) { }
+
+        // A failing interstitial never loads.
+        public void LoadAd(AdRequest request) { loaded = !TestFail; }
+
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            StubRunner.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
+        }
+
+        public void Destroy() { loaded = false; }
+    }
+}

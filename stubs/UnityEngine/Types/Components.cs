@@ -1,0 +1,224 @@
+// Stand-in for UnityEngine's plain engine components and assets (Camera, audio, legacy Animation, particles, Rigidbody, colliders,
+// GUI/GUITexture, textures, Material, Shader): they keep what they are given and draw, play and simulate nothing.
+using System;
+using System.Collections;
+using System.Linq;
+
+namespace UnityEngine
+{
+    // Orthographic, no rotation: the middle of the camera's screen rect sees its position; one screen pixel spans
+    // 2 * orthographicSize / (pixel height of the rect) world units (default size: half the screen, so one pixel = one unit).
+    public class Camera : Behaviour
+    {
+        public float orthographicSize { get; set; } = Screen.height / 2f;
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public static Camera main => Engine.Components<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.tag != "MainCamera").FirstOrDefault();
+        float Unit => 2 * orthographicSize / (rect.height * Screen.height);
+        Vector3 Middle => new Vector3((rect.x + rect.width / 2) * Screen.width, (rect.y + rect.height / 2) * Screen.height);
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            var d = (position - Middle) * Unit;
+            return transform.position + new Vector3(d.x, d.y, position.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var d = position - transform.position;
+            return Middle + new Vector3(d.x / Unit, d.y / Unit, d.z);
+        }
+        public Ray ScreenPointToRay(Vector3 position) => new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y)), new Vector3(0, 0, 1));
+    }
+
+    public class AudioClip : Object { public float length { get; set; } = 1f; }
+    public class AudioListener : Behaviour { }
+
+    // A non-looping clip "plays" for its length from Play().
+    public class AudioSource : Behaviour
+    {
+        bool playing;
+        float start;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float panStereo { get; set; }
+        public bool loop { get; set; }
+        public bool isPlaying => playing && clip != null && (loop || Time.time - start < clip.length);
+        public void Play() { playing = true; start = Time.time; }
+        public void Stop() => playing = false;
+        public void Pause() => playing = false;
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+
+    public class AnimationState
+    {
+        internal bool on;
+        internal float start;
+        public string name;
+        public AnimationClip clip;
+        public float length => clip.length;
+        public float time => on ? Time.time - start : 0;
+        internal bool playing => on && time < length;
+    }
+
+    // Legacy animation: a state (and its clip, 1 s long) exists for every name asked for; Play(name) plays it for its length.
+    public class Animation : Behaviour, IEnumerable
+    {
+        readonly System.Collections.Generic.Dictionary<string, AnimationState> states = new System.Collections.Generic.Dictionary<string, AnimationState>();
+        public AnimationClip clip;
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+                return s;
+            }
+        }
+        public AnimationClip GetClip(string name) => this[name].clip;
+        public bool isPlaying => states.Values.Any(s => s.playing);
+        public bool IsPlaying(string name) => states.TryGetValue(name, out var s) && s.playing;
+        public bool Play() => clip != null && Play(clip.name);
+        public bool Play(string animation)
+        {
+            Stop();
+            var s = this[animation];
+            s.on = true; s.start = Time.time;
+            return true;
+        }
+        public void Stop() { foreach (var s in states.Values) s.on = false; }
+        public IEnumerator GetEnumerator() => states.Values.ToList().GetEnumerator();
+    }
+
+    public class ParticleSystem : Component
+    {
+        public float startSize { get; set; } = 1f;
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
+    public class Renderer : Component { }
+    public class ParticleSystemRenderer : Renderer
+    {
+        public float lengthScale { get; set; } = 2f;
+        public float velocityScale { get; set; }
+    }
+
+    // No simulation: AddForce adds force * deltaTime to the velocity of a non-kinematic body (mass 1).
+    public class Rigidbody : Component
+    {
+        bool sleeping;
+        public bool isKinematic { get; set; }
+        public Vector3 velocity { get; set; }
+        public void AddForce(Vector3 force) { if (!isKinematic) velocity += force * Time.deltaTime; }
+        public void Sleep() => sleeping = true;
+        public void WakeUp() => sleeping = false;
+        public bool IsSleeping() => sleeping;
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        internal virtual bool Hit(Ray ray, out float distance) { distance = 0; return false; }
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            if (!enabled || !gameObject.activeInHierarchy || !Hit(ray, out var d) || d > maxDistance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this };
+            return true;
+        }
+    }
+
+    // An axis-aligned box at the transform's world position, scaled by its world scale (rotation not applied).
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        internal override bool Hit(Ray ray, out float distance)
+        {
+            Vector3 c = transform.TransformPoint(center), s = transform.lossyScale;
+            float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, dir = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] mid = { c.x, c.y, c.z }, half = { Math.Abs(s.x * size.x) / 2, Math.Abs(s.y * size.y) / 2, Math.Abs(s.z * size.z) / 2 };
+            float near = 0, far = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float lo = mid[i] - half[i] - o[i], hi = mid[i] + half[i] - o[i];
+                if (dir[i] == 0) { if (lo > 0 || hi < 0) { distance = 0; return false; } continue; }
+                float t1 = lo / dir[i], t2 = hi / dir[i];
+                near = Math.Max(near, Math.Min(t1, t2)); far = Math.Min(far, Math.Max(t1, t2));
+            }
+            distance = near;
+            return near <= far;
+        }
+    }
+
+    public class Collision
+    {
+        public GameObject gameObject { get; }
+        public Collision(GameObject gameObject) => this.gameObject = gameObject;
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+    }
+
+    public enum TextureFormat { RGBA32 = 4 }
+
+    // Keeps its pixel size only. EncodeToPNG gives a PNG signature and header (the size, no pixel data); LoadImage reads the size from a PNG header.
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        public void SetPixel(int x, int y, Color color) { }
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
+        static int Be(byte[] b, int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
+        public byte[] EncodeToPNG()
+        {
+            var b = new byte[33];
+            new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82 }.CopyTo(b, 0);
+            for (int i = 0; i < 4; i++) { b[16 + i] = (byte)(width >> 24 - 8 * i); b[20 + i] = (byte)(height >> 24 - 8 * i); }
+            b[24] = 8; b[25] = 6;
+            return b;
+        }
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[1] != 'P' || data[12] != 'I') return false;
+            width = Be(data, 16); height = Be(data, 20);
+            return true;
+        }
+    }
+
+    public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
+    public class Material : Object
+    {
+        public Shader shader;
+        public Material(Shader shader) => this.shader = shader;
+    }
+
+    public class GUIElement : Behaviour { }
+    public class GUITexture : GUIElement
+    {
+        public Color color { get; set; } = new Color(.5f, .5f, .5f, .5f);
+        public Texture texture { get; set; }
+    }
+
+    public enum TextAnchor { UpperLeft }
+    public class GUIStyleState { public Color textColor { get; set; } = Color.black; }
+    public class GUIStyle
+    {
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public TextAnchor alignment { get; set; }
+        public int fontSize { get; set; }
+    }
+
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
+    }
+}
