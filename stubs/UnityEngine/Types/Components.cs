@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's plain engine components and assets (Camera, audio, legacy Animation, particles, Rigidbody, colliders,
 // GUI/GUITexture, textures, Material, Shader): they keep what they are given and draw, play and simulate nothing.
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -52,43 +52,22 @@ namespace UnityEngine
         public void SampleAnimation(GameObject go, float time) { }
     }
 
-    public class AnimationState
+    // Legacy animation: a clip (1 s long) exists for every name asked for; Play(name) plays it for its length.
+    public class Animation : Behaviour
     {
-        internal bool on;
-        internal float start;
-        public string name;
+        readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+        string current;
+        float start;
         public AnimationClip clip;
-        public float length => clip.length;
-        public float time => on ? Time.time - start : 0;
-        internal bool playing => on && time < length;
-    }
-
-    // Legacy animation: a state (and its clip, 1 s long) exists for every name asked for; Play(name) plays it for its length.
-    public class Animation : Behaviour, IEnumerable
-    {
-        readonly System.Collections.Generic.Dictionary<string, AnimationState> states = new System.Collections.Generic.Dictionary<string, AnimationState>();
-        public AnimationClip clip;
-        public AnimationState this[string name]
+        public AnimationClip GetClip(string name)
         {
-            get
-            {
-                if (!states.TryGetValue(name, out var s)) states[name] = s = new AnimationState { name = name, clip = new AnimationClip { name = name } };
-                return s;
-            }
+            if (!clips.TryGetValue(name, out var c)) clips[name] = c = new AnimationClip { name = name };
+            return c;
         }
-        public AnimationClip GetClip(string name) => this[name].clip;
-        public bool isPlaying => states.Values.Any(s => s.playing);
-        public bool IsPlaying(string name) => states.TryGetValue(name, out var s) && s.playing;
-        public bool Play() => clip != null && Play(clip.name);
-        public bool Play(string animation)
-        {
-            Stop();
-            var s = this[animation];
-            s.on = true; s.start = Time.time;
-            return true;
-        }
-        public void Stop() { foreach (var s in states.Values) s.on = false; }
-        public IEnumerator GetEnumerator() => states.Values.ToList().GetEnumerator();
+        public bool IsPlaying(string name) => current == name && Time.time - start < GetClip(name).length;
+        public bool Play() => clip != null && Play((clips[clip.name] = clip).name);
+        public bool Play(string animation) { current = animation; start = Time.time; return true; }
+        public void Stop() => current = null;
     }
 
     public class ParticleSystem : Component
