@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once; a shown interstitial closes on the next frame.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once; a shown interstitial closes on the next frame; shows are recorded.
 using System;
 using UnityEngine;
 using PnixCommon;
@@ -22,20 +22,23 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
+        public static bool Visible;
+        static BannerView() { Engine.OnReset += () => Visible = false; }
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
-        public void LoadAd(AdRequest request) { }
-        public void Show() { }
-        public void Hide() { }
+        public void LoadAd(AdRequest request) { Visible = true; }
+        public void Show() { Visible = true; }
+        public void Hide() { Visible = false; }
     }
 
     public class InterstitialAd
     {
         public static bool TestFail;
+        public static int Shown;
         bool loaded;
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        static InterstitialAd() { Engine.OnReset += () => TestFail = false; }
+        static InterstitialAd() { Engine.OnReset += () => { TestFail = false; Shown = 0; }; }
 
         public InterstitialAd(string adUnitId) { }
 
@@ -48,6 +51,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            Shown++;
             StubRunner.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
 

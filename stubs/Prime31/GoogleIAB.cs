@@ -60,6 +60,9 @@ namespace Prime31
             {
                 billingSupportedEvent = null;
                 queryInventorySucceededEvent = null;
+                purchaseCompleteAwaitingVerificationEvent = null;
+                purchaseSucceededEvent = null;
+                purchaseFailedEvent = null;
                 consumePurchaseSucceededEvent = null;
                 consumePurchaseFailedEvent = null;
             };

@@ -30,6 +30,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            Deactivate(objects.Where(g => g.activeInHierarchy).ToList()); // as at quit: scripts drop their event subscriptions
             foreach (var g in objects) { g.destroyed = true; g.comps.ForEach(c => c.destroyed = true); }
             objects.Clear(); invokes.Clear(); coroutines.Clear(); pendingDestroy.Clear(); pendingScene = null;
             Resources.prefabs.Clear();

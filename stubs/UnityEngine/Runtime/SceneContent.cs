@@ -6,7 +6,8 @@ namespace UnityEngine
     internal static class SceneContent
     {
         // (scene name or Resources path, "*" at the end = any path so starting; "Script.field", "" = the root object itself;
-        //  one part per array element: components joined by '+', "Name*5" = five such elements, "9" = nine blank elements)
+        //  one part per array element: components joined by '+', "Name*5" = five such elements, "9" = nine blank elements;
+        //  on the root or an element, "m_field=value" = a serialized value the prefab holds)
         internal static readonly List<(string path, string field, string[] parts)> Table = new List<(string, string, string[])>
         {
             ("GameLobby", "UIPanelLobby.m_panel", new[] { "UIPanelWeapon", "UIPanelRune", "UIPanelSkill", "UIPanelRelic", "UIPanelShop", "UIPanelMain", "UIPanelMission", "UIPanelBook" }),
@@ -29,18 +30,26 @@ namespace UnityEngine
             ("GameAdventure", "GameAdventure.m_camera2d", new[] { "EasyMotion2D.Camera2D" }),
             ("GameAdventure", "GameAdventure.m_camera2dLayer01", new[] { "EasyMotion2D.Camera2D" }),
             ("GameAdventure", "GameAdventure.m_camera2dLayer02", new[] { "EasyMotion2D.Camera2D" }),
-            ("GameAdventure", "GameAdventure.m_obPlayer", new[] { "Rigidbody+EasyMotion2D.SpriteAnimation" }),
+            ("GameAdventure", "GameAdventure.m_obPlayer", new[] { "UnityEngine.Rigidbody+EasyMotion2D.SpriteAnimation" }),
             ("GamePlay", "UIPanelPlay.m_animFlyWord", new[] { "UILabel" }),
+            ("GamePlay", "UIPanelPlay.m_obAbility", new[] { "m_index=0", "m_index=1", "m_index=2", "m_index=3", "m_index=4", "m_index=5" }),
             ("GamePlay", "", new[] { "UIPanelTutorial" }),
+            ("GameLobby", "", new[] { "UIPanelTutorial" }),
+            ("Game*", "UIPanelTutorial.m_object", new[] { "23" }),
+            ("GameTitle", "", new[] { "UIPanelTitle" }),
             ("GamePlay", "GamePlay.m_camera2d", new[] { "EasyMotion2D.Camera2D" }),
             ("Panel/PanelSelectStage", "UIPanelSelectStage.m_obContent", new[] { "UIPanelSelectStageContent+UISprite" }),
-            ("Prefabs/Sword/Blade*", "", new[] { "GSword+EasyMotion2D.SpriteRenderer+BoxCollider" }),
+            ("Prefabs/Sword/Blade*", "", new[] { "GSword+EasyMotion2D.SpriteRenderer+UnityEngine.BoxCollider" }),
             ("Prefabs/Enemy/M*", "", new[] { "GEnemy+EasyMotion2D.SpriteAnimation+EasyMotion2D.SpriteRenderer" }),
+            ("Prefabs/Gen/Anti-Cheat Toolkit Detectors", "", new[] { "AntiCheatManager" }),
             ("Prefabs/Gen/EffDust", "", new[] { "OnceAnimation" }),
             ("Prefabs/Gen/DropRunePiece", "", new[] { "GObjectDrop+EasyMotion2D.SpriteAnimation+EasyMotion2D.SpriteRenderer" }),
             ("Panel/*", "", new[] { "UIPanel" }),
+            ("Panel/PanelLoading", "", new[] { "UIPanelBasic" }),
             ("Panel/PanelCompose", "UIPanelCompose.m_obContent", new[] { "UIPanelComposeContent" }),
+            ("Panel/PanelField", "UIPanelField.m_obMaterial", new[] { "m_index=0", "m_index=1", "m_index=2", "m_index=3", "m_index=4", "m_index=5", "m_index=6", "m_index=7", "m_index=8", "m_index=9" }),
             ("Panel/PanelAdventureStart", "UIPanelAdventureStart.m_obRewardCheck", new[] { "9" }),
+            ("Panel/PanelMiniGame00", "UIPanelMiniGame00.m_cards", new[] { "30" }),
             ("Prefabs/Gen/EffDie*", "", new[] { "OnceAnimation" }),
             ("Prefabs/Gen/EffFieldTouch", "", new[] { "OnceAnimation" }),
             ("Prefabs/Gen/EffDouble", "", new[] { "OnceAnimation" }),
@@ -48,6 +57,7 @@ namespace UnityEngine
             ("Prefabs/Gen/EffGetMat*", "", new[] { "UIGetMat" }),
             ("Prefabs/Gen/Shadow", "", new[] { "EasyMotion2D.SpriteRenderer" }),
             ("Prefabs/Gen/MiniGame_M*", "", new[] { "GClientMiniGame+EasyMotion2D.SpriteAnimation+EasyMotion2D.SpriteRenderer" }),
+            ("Prefabs/Gen/MiniGame_M01", "", new[] { "m_idnr=1" }),
             ("Prefabs/Sword/SwordInfo*", "", new[] { "UISwordInfo" }),
             ("Prefabs/Adventure/Obstacle*", "", new[] { "GAdventureObstacle" }),
             ("Prefabs/Adventure/Object*", "", new[] { "GAdventureItem" }),

@@ -1,9 +1,10 @@
 // Stand-in for Unity's scenes, prefabs and Resources folder (UnityEngine.Resources, UnityEngine.SceneManagement.SceneManager).
 // Scene "X" = a root object "X" tagged "GameState" holding the script X. Prefab "A/B" = an object "B" holding the script B or UIB (or nothing),
 // built once per path as an inactive asset. Every null serialized reference (public or [SerializeField] field of a game script, of type
-// GameObject, a Component, or an array of those) gets blank objects as children of its owner: an array gets BlankArray (10) elements;
-// a script-type field shares the instance of that type already made in the same build; other null serialized strings, arrays and
-// lists become empty, as Unity's deserializer leaves them. SceneContent adds what a blank cannot serve.
+// GameObject, a Component, or an array of those) gets blank objects as children of its owner, a widget inside its own blank frame (scripts
+// show or hide it through transform.parent); an array gets BlankArray (10) elements; a script-type field shares the instance of that type
+// already made in the same build; other null serialized strings, arrays and lists become empty, as Unity's deserializer leaves them.
+// SceneContent adds what a blank cannot serve.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,8 +86,15 @@ namespace UnityEngine
             var go = new GameObject(name ?? script) { active = false };
             var t = FindType(script);
             if (t != null) Add(b, go, t);
-            foreach (var part in Entries(path, "").SelectMany(e => e.parts).SelectMany(p => p.Split('+'))) if (FindType(part) is Type pt) Add(b, go, pt);
+            foreach (var part in Entries(path, "").SelectMany(e => e.parts).SelectMany(p => p.Split('+'))) if (FindType(part) is Type pt) Add(b, go, pt); else if (part.Contains('=')) Set(go, part.Split('='));
             return go;
+        }
+
+        // "m_field=value": a serialized value the prefab holds, on the component of the root (or element) that declares the field.
+        static void Set(GameObject go, string[] kv)
+        {
+            foreach (var c in go.comps) for (var t = c.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(kv[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(c, Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture)); return; }
         }
 
         static Component Add(Build b, GameObject go, Type t, int depth = 0)
@@ -125,9 +133,10 @@ namespace UnityEngine
             if (share && spec == null && IsScript(t) && b.made.FirstOrDefault(t.IsInstanceOfType) is Component hit) return hit;
             if (t.IsAbstract) return null;
             var go = new GameObject(name);
+            if (t != typeof(GameObject) && !IsScript(t)) { var frame = new GameObject(name + "Frame"); frame.transform.up = owner.transform; owner.transform.children.Add(frame.transform); owner = frame; }
             go.transform.up = owner.transform; owner.transform.children.Add(go.transform);
             var main = t == typeof(GameObject) ? null : Add(b, go, t, depth + 1);
-            foreach (var part in (spec ?? "").Split('+', StringSplitOptions.RemoveEmptyEntries)) if (FindType(part) is Type pt) Add(b, go, pt, depth + 1);
+            foreach (var part in (spec ?? "").Split('+', StringSplitOptions.RemoveEmptyEntries)) if (FindType(part) is Type pt) Add(b, go, pt, depth + 1); else if (part.Contains('=')) Set(go, part.Split('='));
             return (Object)main ?? go;
         }
 

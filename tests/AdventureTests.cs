@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameDefine;
+using UnityEngine;
+using Xunit;
+
+public class AdventureTests : GameTest
+{
+    static void Save(int stage, int lives, int best, long restore)
+    {
+        Define._stageNo.Int = stage; Define._adventureLifeCount.Int = lives; Define._adventureBestScore.Int = best; Define._adventureRestoreTime = restore;
+        foreach (string key in new[] { "Bi", "Ck", "Cl", "Cm" }) Define.Instance.save_information(key);
+    }
+
+    static string Text(object owner, string field) { return Field<UILabel>(owner, field).text; }
+
+    // The main tab's Adventure button: the sign-in prompt, its OK, then the button again.
+    static UIPanelMain SignInAndTapAdventure()
+    {
+        EnterLobby();
+        UIPanelMain main = Find<UIPanelMain>();
+        GameObject button = Field<GameObject>(main, "m_btnAdventureStart");
+        Click(button);
+        UIPanelMessagebox box = Find<UIPanelMessagebox>();
+        Assert.Equal(Localization.Get("LoginGooglePlay"), Text(box, "m_strContent"));
+        Click(Field<GameObject>(box, "m_btnOK"), 2);
+        Click(button, 0);
+        return main;
+    }
+
+    [Fact]
+    public void J34_AdventureEntryShowsBestRankLivesAndTheRefillCountdown()
+    {
+        Save(100, 2, 35, DateTime.Now.AddSeconds(-60).ToBinary());
+        Prime31.PlayGameServices.SubmittedScores.Add(new KeyValuePair<string, long>("YOUR_LEADERBOARD_ID", 120)); // the board holds a best made on another device
+        SignInAndTapAdventure();
+        UIPanelAdventureStart panel = FindAny<UIPanelAdventureStart>();
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.Equal(new[] { true, true, true, false, false, false, false, false, false }, Field<GameObject[]>(panel, "m_obRewardCheck").Select(g => g.activeSelf));
+        Assert.Equal("????", Text(panel, "m_strRanking"));
+        Assert.True(GameLobby.Instance.isPanelEnable("PanelLoading"));
+        Frames(2);
+        Assert.Equal("1", Text(panel, "m_strRanking"));
+        Assert.Equal("120m", Text(panel, "m_strBestScore"));
+        Assert.False(GameLobby.Instance.isPanelEnable("PanelLoading"));
+        Assert.Equal("x2", Text(panel, "m_strRemainLife"));
+        Assert.Matches("^0[34]:[0-5][0-9]$", Text(panel, "m_strRestoreTime"));
+        Assert.True(Field<GameObject>(panel, "m_btnStart").GetComponent<Collider>().enabled);
+        NoScriptExceptions();
+    }
+
+    // From the lobby: sign in, the entry screen's Start, the scene's start button.
+    static UIPanelAdventure Run()
+    {
+        SignInAndTapAdventure();
+        Click(Field<GameObject>(FindAny<UIPanelAdventureStart>(), "m_btnStart"));
+        Seconds(1);
+        UIPanelAdventure panel = Find<UIPanelAdventure>();
+        Click(Field<GameObject>(panel, "m_btnGameStart"));
+        return panel;
+    }
+
+    // The engine's collision of the weapon with an obstacle on screen (or the pickup just collected).
+    static void Hit(string name = "Obstacle")
+    {
+        GameObject other = Engine.AllObjects().Where(g => g.name.StartsWith(name)).OrderBy(g => !g.activeInHierarchy).First();
+        GAdventurePlayer.Instance.SendMessage("OnCollisionEnter", new Collision(other));
+    }
+
+    [Fact]
+    public void J35_StartingARunSpendsALifeAndLoadsTheAdventure()
+    {
+        Save(120, 1, 0, 0);
+        SignInAndTapAdventure();
+        Click(Field<GameObject>(FindAny<UIPanelAdventureStart>(), "m_btnStart"));
+        Seconds(1);
+        Assert.Equal("GameAdventure", Engine.LoadedScenes.Last());
+        Assert.True(Field<GameObject>(Find<UIPanelAdventure>(), "m_btnGameStart").activeSelf);
+        Define.Instance.read_information();
+        Assert.Equal(0, Define._adventureLifeCount.Int);
+        Assert.NotEqual(0L, Define._adventureRestoreTime);
+        Assert.Equal(1, PlayerPrefs.GetInt("AdventureNew"));
+        NoScriptExceptions();
+    }
+
+    [Fact]
+    public void J36_ARunLiftsOnTapsCountsMetresPicksUpAGemAndARuneAndEndsOnAHit()
+    {
+        Save(100, 1, 0, 0);
+        Define._gemCount.Int = 5; Define._runePieceCount.Int = 3;
+        Define.Instance.save_information("Bd"); Define.Instance.save_information("Cf");
+        UIPanelAdventure panel = Run();
+        Input.SetMouse(true, Vector3.zero); Frames(); Input.SetMouse(false, Vector3.zero);
+        Assert.True(GAdventurePlayer.Instance.GetComponent<Rigidbody>().velocity.y > 0);
+        Assert.Equal(25f, GAdventurePlayer.Instance.transform.eulerAngles.z);
+        Seconds(17);
+        Assert.Equal("10m", Text(panel, "m_strMeter"));
+        Assert.Equal("6", Text(panel, "m_strGem"));
+        Define.Instance.read_information();
+        Assert.Equal((6, 4), (Define._gemCount.Int, Define._runePieceCount.Int));
+
+        Hit("ObjectGem");
+        Assert.True(GameAdventure.Instance.isGameRunning);
+        Hit();
+        Assert.False(GameAdventure.Instance.isGameRunning);
+        Seconds(1);
+        Assert.Equal(-300f, GAdventurePlayer.Instance.transform.localPosition.y);
+        Assert.Equal("10m", Text(Find<UIPanelAdventureGameOver>(), "m_strCurrentScore"));
+        NoScriptExceptions();
+    }
+}
