@@ -72,7 +72,7 @@ public class AdventureTests : GameTest
     public void J35_StartingARunSpendsALifeAndLoadsTheAdventure()
     {
         Save(120, 1, 0, 0);
-        SignInAndTapAdventure();
+        Assert.True(Field<GameObject>(SignInAndTapAdventure(), "m_obAdventureNew").activeSelf);
         Click(Field<GameObject>(FindAny<UIPanelAdventureStart>(), "m_btnStart"));
         Seconds(1);
         Assert.Equal("GameAdventure", Engine.LoadedScenes.Last());
@@ -107,6 +107,63 @@ public class AdventureTests : GameTest
         Seconds(1);
         Assert.Equal(-300f, GAdventurePlayer.Instance.transform.localPosition.y);
         Assert.Equal("10m", Text(Find<UIPanelAdventureGameOver>(), "m_strCurrentScore"));
+        NoScriptExceptions();
+    }
+
+    [Fact]
+    public void J37_GameOverPaysMilestonesSavesAndSubmitsTheBestThenRetriesOrGoesBack()
+    {
+        Save(100, 2, 5, 0);
+        Run();
+        Seconds(17);
+        Hit();
+        Seconds(1.5f);
+        UIPanelAdventureGameOver over = Find<UIPanelAdventureGameOver>();
+        UILabel reward = Field<UILabel>(over, "m_strRewardGemCount");
+        Assert.Equal(("10m", "10", "10m", "1", "x1"), (Text(over, "m_strCurrentScore"), reward.text, Text(over, "m_strBestScore"), Text(over, "m_strRanking"), Text(over, "m_strRemainLife")));
+        Assert.True(reward.transform.parent.gameObject.activeSelf && Field<GameObject>(over, "m_obBestScore").activeSelf);
+        Assert.Contains(new KeyValuePair<string, long>("YOUR_LEADERBOARD_ID", 10), Prime31.PlayGameServices.SubmittedScores);
+        Define.Instance.read_information();
+        Assert.Equal((10, 11), (Define._adventureBestScore.Int, Define._gemCount.Int));
+
+        // Retry spends the last life and starts again in place; that run ends at 0 m with no reward and no retry left.
+        Click(Field<GameObject>(over, "m_btnStart"));
+        Assert.False(over.gameObject.activeSelf);
+        UIPanelAdventure panel = Find<UIPanelAdventure>();
+        Assert.Equal(0, GAdventurePlayer.Instance.runMeter);
+        Click(Field<GameObject>(panel, "m_btnGameStart"));
+        Hit();
+        Seconds(1.5f);
+        Assert.Equal("0m", Text(over, "m_strCurrentScore"));
+        Assert.False(reward.transform.parent.gameObject.activeSelf || Field<GameObject>(over, "m_obBestScore").activeSelf);
+        Assert.False(Click(Field<GameObject>(over, "m_btnStart")));
+        Define.Instance.read_information();
+        Assert.Equal((0, 10), (Define._adventureLifeCount.Int, Define._adventureBestScore.Int));
+
+        Click(Field<GameObject>(over, "m_btnClose"));
+        Seconds(1);
+        Assert.Equal("GameLobby", Engine.LoadedScenes.Last());
+        Assert.False(Field<GameObject>(Find<UIPanelMain>(), "m_obAdventureNew").activeSelf);
+        NoScriptExceptions();
+    }
+
+    [Fact]
+    public void AdventureStaysLockedBelowStage100AndRefusesARunWithNoLife()
+    {
+        Save(99, 0, 0, 0);
+        UIPanelMain main = SignInAndTapAdventure();
+        Assert.True(Field<GameObject>(main, "m_obLock").activeSelf);
+        Assert.Null(FindAny<UIPanelAdventureStart>());
+
+        Define._stageNo.Int = 100;
+        Define.Instance.save_information("Bi");
+        EnterLobby();
+        Click(Field<GameObject>(Find<UIPanelMain>(), "m_btnAdventureStart"));
+        UIPanelAdventureStart panel = Find<UIPanelAdventureStart>();
+        Assert.Equal("x0", Text(panel, "m_strRemainLife"));
+        Assert.False(Click(Field<GameObject>(panel, "m_btnStart")));
+        Seconds(1);
+        Assert.Equal("GameLobby", Engine.LoadedScenes.Last());
         NoScriptExceptions();
     }
 }

@@ -16,8 +16,6 @@ public class BattleTests : GameTest
         Define._manaPoint.Int = mana;
         Define._tutorialNo = 100 << 24 | 0xFFFF00;
         Define.Instance.save_information();
-        UIPanelSelectStage._LastSelectIndex = UIPanelSelectStage._LastSelectStage = -1;
-        GamePlay._SelectWorld = 0;
     }
 
     static GameObject Battle() { return EnterLobby().panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Main).GetComponent<UIPanelMain>().btnBattle; }

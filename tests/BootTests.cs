@@ -10,12 +10,16 @@ public class BootTests : GameTest
     static readonly string[] BootScenes = { "GameToChange", "GameLogo", "GameToChange", "GameLobby" };
 
     // A fresh start: GameToChange.m_to_idx holds its first value again, as in a new process.
-    static void Boot()
+    static void Boot(string until = "GameLobby")
     {
         GameToChange.m_to_idx = "GameLogo";
         SceneManager.LoadScene(0);
-        for (int i = 0; i < 300 && !Engine.LoadedScenes.Contains("GameLobby"); i++) Frames();
+        RunUntil(until);
     }
+    static void RunUntil(string scene) { for (int i = 0; i < 300 && !Engine.LoadedScenes.Contains(scene); i++) Frames(); }
+
+    // A returning player who has finished the first-run tutorial.
+    internal static void Returning() { Define._tutorialNo = 100 << 24; Define.Instance.save_information(); }
 
     static GameObject[] Panels(GameLobby lobby) { return Field<GameObject[]>(lobby.panelLobby, "m_panel"); }
     static string Label(object owner, string field) { return Field<UILabel>(owner, field).text; }
@@ -45,14 +49,12 @@ public class BootTests : GameTest
     public void J01_BootWithNoServerOrNoNetworkStillReachesTheLobby()
     {
         // No server: the resource check ends with a network error; the logo still fills and moves on.
-        GameToChange.m_to_idx = "GameLogo";
-        SceneManager.LoadScene(0);
-        for (int i = 0; i < 100 && !Engine.LoadedScenes.Contains("GameLogo"); i++) Frames();
+        Boot("GameLogo");
         Seconds(2.8f);
         GameLogo logo = Find<GameLogo>();
         Assert.Equal("Ver 2.42", Label(logo, "m_strVersion"));
         Assert.Equal(1f, Field<UISprite>(logo, "m_progress").fillAmount);
-        Boot();
+        RunUntil("GameLobby");
         Assert.Equal(BootScenes, Engine.LoadedScenes);
         Assert.Empty(GameLogo._arrGameMoreInfos);
         Seconds(2);
@@ -88,6 +90,7 @@ public class BootTests : GameTest
     [Fact]
     public void J03_FadeGoesThroughGameToChangeAndDropsASecondCall()
     {
+        Returning();
         EnterLobby();
         GameLobby first = GameLobby.Instance;
         AutoFade.LoadLevel("GameLobby", 0.3f, 0.3f, Color.black);
@@ -117,7 +120,7 @@ public class BootTests : GameTest
         Define._materialCount.SetAt(0, 5);
         Define._materialCount.SetAt(1, 7);
         Define._materialCount.SetAt(2, 9);
-        Define.Instance.save_information();
+        Returning();
         PlayerPrefs.SetInt("NewWeaponGet", 1);
         UIPanelLobby lobby = EnterLobby().panelLobby;
         Assert.Equal("12.3A", Label(lobby, "m_strCoin"));
@@ -127,7 +130,7 @@ public class BootTests : GameTest
         UISprite[] matSprites = Field<UISprite[]>(lobby, "m_sprMaterial");
         Assert.Equal(new[] { "5", "7", "" }, mats.Take(3).Select(l => l.text));
         Assert.Equal(new[] { "lobby_material01_00", "lobby_material02_01" }, matSprites.Skip(1).Take(2).Select(s => s.spriteName));
-        Assert.StartsWith("CP: ", Label(lobby, "m_strCombatPoint"));
+        Assert.Equal("CP: 36", Label(lobby, "m_strCombatPoint"));   // ATK 26 (weapon 3 +2) + 10 (weapon 1)
         Assert.False(Field<UILabel>(lobby, "m_strEmpty").gameObject.activeSelf);
         Assert.True(Field<GameObject>(lobby, "m_obMissionNotic").activeSelf);
         UIPanelMessagebox box = Find<UIPanelMessagebox>();
@@ -142,6 +145,7 @@ public class BootTests : GameTest
     [Fact]
     public void J05_TabsOpenTheirPanelsBackKeyClosesTheTopAndExitQuits()
     {
+        Returning();
         PlayerPrefs.SetInt("NewRuneGet", 1);
         GameLobby game = EnterLobby();
         UIPanelLobby lobby = game.panelLobby;
@@ -186,6 +190,7 @@ public class BootTests : GameTest
     [Fact]
     public void J07_RankingButtonSignsInThenShowsTheBoard()
     {
+        Returning();
         UIPanelLobby lobby = EnterLobby().panelLobby;
         GameObject ranking = Field<GameObject>(lobby, "m_btnRanking");
         Click(ranking, 2);
@@ -203,17 +208,14 @@ public class BootTests : GameTest
         Define._weapon.SetAt(0, 3L << 56 | 2L << 48);
         Define._weapon.SetAt(1, 1L << 56 | 1L << 40 | 5L << 32 | 45L << 8);
         Define._energyPoint.Int = 6;
-        Define.Instance.save_information();
+        Returning();
         GameLobby game = EnterLobby();
         UIPanelMain main = Panels(game)[(int)UIPanelLobby.eTab.Main].GetComponent<UIPanelMain>();
         Assert.StartsWith("Energy 6/", Field<UILabel[]>(main, "m_strPoint")[5].text);
         var contents = Field<System.Collections.Generic.List<GameObject>>(main, "m_arrContent");
         Assert.Equal(2, contents.Count);
 
-        for (Transform t = contents[1].transform; t != null; t = t.parent) System.Console.WriteLine("DBG chain " + t.name + " " + t.gameObject.activeSelf + " " + t.gameObject.activeInHierarchy);
-        System.Console.WriteLine("DBG " + contents[1].activeSelf + contents[1].transform.parent?.name + contents[1].transform.parent?.gameObject.activeInHierarchy + contents[0].activeInHierarchy + contents[0].transform.parent?.name + " " + contents[1].GetComponent<UIEventListener>()?.onClick + " " + string.Join("|", Engine.Exceptions));
         Click(contents[1]);
-        System.Console.WriteLine("DBG " + FindAny<UIPanelWeaponInfo>()?.gameObject.activeInHierarchy + " " + string.Join("|", Engine.Exceptions));
         UIPanelWeaponInfo info = Find<UIPanelWeaponInfo>();
         Assert.Equal(new[] { "Sword 1", "ATK 10", "DEF 200", "ATK +5%", "" },
             new[] { "m_strName", "m_strAttPoint", "m_strDefPoint", "m_strMagicPoint1", "m_strMagicPoint2" }.Select(f => Label(info, f)));

@@ -29,13 +29,13 @@ public class DefineTests : GameTest
         + "Ci _minigameCount 1,Cj _weaponMaterialType 19,Ck _adventureLifeCount,Cl _adventureRestoreTime,Cm _adventureBestScore,"
         + "Ay _lastConnectedTime,Za _tutorialNo,Zb _isReview").Split(',');
 
-    // v gives each run its own values: ints 100 + v, times (negative local DateTime binaries) v minutes ago, coins past 64 bits.
     static (FieldInfo, int) Parse(string entry)
     {
         string[] p = entry.Split(' ');
         return (typeof(Define).GetField(p[1]), p.Length > 2 ? int.Parse(p[2]) : 0);
     }
 
+    // v gives each run its own values: ints 100 + v, times (negative local DateTime binaries) v minutes ago, coins past 64 bits.
     static void Set(string entry, int v)
     {
         var (f, slot) = Parse(entry);

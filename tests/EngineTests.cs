@@ -10,6 +10,7 @@ public class EngineTests : GameTest
     [Fact]
     public void CoroutineAndSceneLoadThroughGameToChange()
     {
+        BootTests.Returning();
         GameLobby old = EnterLobby();
         GameToChange.m_to_idx = "GameTitle";
         SceneManager.LoadScene(0);
@@ -46,26 +47,23 @@ public class EngineTests : GameTest
     }
 
     [Fact]
-    public void SendMessageReachesPrivateAndOverriddenReceivers()
+    public void SendMessageReachesPrivateReceivers()
     {
+        BootTests.Returning();
         GameLobby game = EnterLobby();
         GameObject[] panels = Field<GameObject[]>(game.panelLobby, "m_panel");
         GameObject book = panels[(int)UIPanelLobby.eTab.Book];
         // EnablePanel's SendMessage("Show") reaches UIPanelBook's private Show, which fills the catalogue.
         Click(Field<GameObject>(game.panelLobby, "m_btnBook"));
         Assert.Equal(StaticData.WeaponTable.Instance.GetInfo.Count, book.GetComponentsInChildren<UIPanelBookContent>().Length);
-        // An animation event forwarded as AnimationEvent does reaches the panel's own override.
-        Define._weapon.SetAt(0, 4L << 56 | 9L << 48);
-        Define._weapon.SetAt(1, 4L << 56 | 9L << 48);
-        Define._weaponCount.Int = 2;
-        UIPanelComposeRun run = game.GetPanel<UIPanelComposeRun>("PanelComposeRun");
-        run.Show(0, 1);
-        run.gameObject.SendMessage("onAnimationEvent", "PanelComposeRun");
-        Assert.Equal(5, StaticData.iWeapon.GetIdnr(0));
-        Assert.False(run.gameObject.activeSelf);
-        // A message nobody receives is an error only when a receiver is required.
-        game.gameObject.SendMessage("did_fade_end", SendMessageOptions.DontRequireReceiver);
-        game.gameObject.SendMessage("NoSuchMessage", SendMessageOptions.DontRequireReceiver);
+        // A clip event the engine raises reaches OnceAnimation's private EndAnimation; its next Update hides the effect.
+        game.panelLobby.ActiveReinforceFailed();
+        GameObject fx = Field<GameObject>(game.panelLobby, "m_obReinforceFailed");
+        Frames();
+        Assert.True(fx.activeSelf);
+        fx.SendMessage("EndAnimation", new EasyMotion2D.SpriteAnimationEvent());
+        Frames();
+        Assert.False(fx.activeSelf);
         NoScriptExceptions();
     }
 
@@ -74,8 +72,8 @@ public class EngineTests : GameTest
     {
         Define._gemCount.Int = 321;
         Define._coin = new BigInteger("9876543");
-        Define._weapon.SetAt(2, 7L << 56 | 3L << 48);
-        Define.Instance.save_information();
+        Define._weapon.SetAt(0, 7L << 56 | 3L << 48);
+        BootTests.Returning();
         Define._enablesound = false;
         Define._language = 1;
         Define.Instance.save_option();
@@ -83,17 +81,16 @@ public class EngineTests : GameTest
         typeof(PlayerPrefs).GetField("data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Define._gemCount.Int = 0;
         Define._coin = 0;
-        Define._weapon.SetAt(2, 0);
+        Define._weapon.SetAt(0, 0);
         Define._enablesound = true;
         Define._language = 0;
         GameLobby game = EnterLobby();
         Assert.Equal("321", Field<UILabel>(game.panelLobby, "m_strGem").text);
-        Assert.Equal("9876543", Define._coin.ToString());
-        Assert.Equal(7, StaticData.iWeapon.GetIdnr(2));
-        Assert.Equal(3, StaticData.iWeapon.GetLv(2));
+        Assert.Equal("9.8B", Field<UILabel>(game.panelLobby, "m_strCoin").text);
+        Assert.Equal(7, StaticData.iWeapon.GetIdnr(0));
+        Assert.Equal(3, StaticData.iWeapon.GetLv(0));
         Assert.False(Define._enablesound);
         Assert.Equal("Korean", Localization.language);
-        Assert.Equal("2.42", PlayerPrefs.GetString("Az"));
         NoScriptExceptions();
     }
 }

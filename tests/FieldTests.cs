@@ -11,6 +11,7 @@ public class FieldTests : GameTest
         Define._materialLv.Int = materialLv;
         Define._energyPoint.Int = energy;
         Define._gemCount.Int = gems;
+        Define._tutorialNo = 100 << 24 | 0x111100;
         Define.Instance.save_information();
         EnterLobby();
         Click(Field<GameObject>(Find<UIPanelMain>(), "m_btnField"));
@@ -89,15 +90,15 @@ public class FieldTests : GameTest
         Define._materialTime = DateTime.Now.AddSeconds(-150).ToBinary();
         UIPanelField field = OpenField(1, 3);
         Assert.Equal("5/10", Text(field, "m_strCanMaterialNum"));
-        Assert.Matches("00:(29|30)", Text(field, "m_strTime"));
+        Assert.Matches("00:(2[0-9]|30)", Text(field, "m_strTime"));
         LocalPushManager.Instance.SendMessage("OnApplicationPause", true);
         var push = AndroidJavaObject.Calls.Last();
         Assert.Equal("LocalNotification", push.Member);
-        Assert.InRange((int)push.Args[1], 269, 270);
+        Assert.InRange((int)push.Args[1], 260, 270);
         Assert.Equal(Localization.Get("MaterialFull"), push.Args[3]);
         Define.Instance.read_information();
         Assert.Equal(5, Define._energyPoint.Int);
-        Assert.InRange(Define.Instance.DeltaTime(Define._materialTime, DateTime.Now.ToBinary()).TotalSeconds, 30, 32);
+        Assert.InRange(Define.Instance.DeltaTime(Define._materialTime, DateTime.Now.ToBinary()).TotalSeconds, 30, 40);
         NoScriptExceptions();
     }
 

@@ -19,7 +19,15 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_SERVER", null);
         Engine.Log = s => { };
         Engine.Reset();
+        // The game's own singletons and statics start afresh, as on a new launch.
         typeof(Server).GetField("mInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        typeof(MissionManager).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        UIPanelAdventureStart._Ranking = new AntiHackInt(int.MaxValue);
+        UIPanelSelectStage._LastSelectIndex = UIPanelSelectStage._LastSelectStage = -1;
+        GamePlay._SelectWorld = 0;
+        GameToChange.m_to_idx = "GameLogo";
+        Define.m_timerAdMobShow = 0f;
+        UnityEngine.Random.InitState(0);
         GameLogo._arrGameMoreInfos.Clear();
         Define.Instance.read_option();
         Define.Instance.read_information();

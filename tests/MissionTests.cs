@@ -8,8 +8,6 @@ using Xunit;
 
 public class MissionTests : GameTest
 {
-    // MissionManager runs the daily reset once, when the game first uses it: a new launch builds it afresh.
-    public MissionTests() { typeof(MissionManager).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null); }
 
     static iMission M(int id) { return MissionTable.Instance.GetInfo[id]; }
     static void Set(int id, iMission.eState state, int count, DateTime? time = null)
@@ -88,7 +86,7 @@ public class MissionTests : GameTest
         Assert.Equal("BLADE", string.Concat(Field<UILabel[]>(panel, "m_strTodayWordEnable").Take(5).Select(l => l.gameObject.activeSelf ? l.text : "_")));
         Assert.Equal((Localization.Get("RewardGet"), Localization.Get("WordQuestRun", 5, 5)), (Text(panel, "m_strRewardState"), Text(panel, "m_strGoingPoint")));
         BigInteger gold = CommonDefine.GetEnemyCoin(1, 1, 0, 0, 0, 0) * 100;
-        Assert.Equal(gold.ToString(), Text(panel, "m_strRewardPoint"));
+        Assert.Equal("1000:1.0A", gold + ":" + Text(panel, "m_strRewardPoint"));
         Assert.True(Tap(panel, "m_btnReward"));
         Assert.Equal((gold + 7).ToString(), Define._coin.ToString());
         Assert.Equal(1, M(8).GetCount());

@@ -18,7 +18,7 @@ public class OptionTests : GameTest
     static float[] Volumes(string pool) { return Field<List<AudioSource>>(AudioManager.Instance, pool).Select(s => s.volume).Distinct().ToArray(); }
     static UIPanelMessagebox Box { get { return GameLobby.Instance.GetPanel<UIPanelMessagebox>("PanelMessagebox", false); } }
     static string BoxText { get { return GameLobby.Instance.isPanelEnable("PanelMessagebox") ? Field<UILabel>(Box, "m_strContent").text : null; } }
-    static void Until(Func<bool> done) { for (int i = 0; i < 300 && !done(); i++) Frames(); Assert.True(done(), "box: " + BoxText + " exc: " + string.Join("\n", Engine.Exceptions)); }
+    static void Until(Func<bool> done) { for (int i = 0; i < 300 && !done(); i++) Frames(); Assert.True(done(), BoxText); }
 
     public override void Dispose() { Environment.SetEnvironmentVariable("PLAY_GAMES_PLAYER_ID", null); }
 
@@ -172,13 +172,13 @@ public class OptionTests : GameTest
     [Fact]
     public void LanguagePanelKeepsTheLanguageOnTheSameChoiceOrCancel()
     {
-        Tap(OpenOption(), "m_btnLanguage");
+        UIPanelOption option = OpenOption();
+        Tap(option, "m_btnLanguage");
         UIPanelLanguage panel = GameLobby.Instance.GetPanel<UIPanelLanguage>("PanelLanguage", false);
         Tap(panel, "m_btnOK");
         Assert.False(panel.gameObject.activeSelf);
         Assert.Null(BoxText);
-        panel.Show();
-        panel.gameObject.SetActive(true);
+        Tap(option, "m_btnLanguage");
         Assert.True(Click(Field<GameObject[]>(panel, "m_btnLanguage")[2]));
         Tap(panel, "m_btnOK");
         Tap(Box, "m_btbCancel");
@@ -194,7 +194,6 @@ public class OptionTests : GameTest
     public void J56_MoreGamesListsTheResourceChecksGamesAndOpensTheirStorePage()
     {
         StartServer();
-        GameToChange.m_to_idx = "GameLogo"; // as a fresh process starts (an earlier test's reload leaves "GameLobby")
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         Until(() => Engine.LoadedScenes.Contains("GameLobby"));
         Seconds(2);

@@ -6,11 +6,12 @@ using Xunit;
 
 public class RelicRuneSkillTests : GameTest
 {
-    static T Open<T>(UIPanelLobby.eTab tab) where T : Component
+    static T Tab<T>(UIPanelLobby.eTab tab) where T : Component
     {
-        Click(Field<GameObject[]>(EnterLobby().panelLobby, "m_btnTab")[(int)tab]);
+        Click(Field<GameObject[]>(GameLobby.Instance.panelLobby, "m_btnTab")[(int)tab]);
         return Find<T>();
     }
+    static T Open<T>(UIPanelLobby.eTab tab) where T : Component { EnterLobby(); return Tab<T>(tab); }
     static T Row<T>(object panel, int i) where T : Component { return Field<List<GameObject>>(panel, "m_arrContent")[i].GetComponent<T>(); }
     static string Text(object owner, string label) { return Field<UILabel>(owner, label).text; }
     static bool Tap(object owner, string button) { return Click(Field<GameObject>(owner, button)); }
@@ -124,7 +125,7 @@ public class RelicRuneSkillTests : GameTest
     }
 
     [Fact]
-    public void MaxLevelsAndTooFewGemsAreRefused()
+    public void MaxLevelsLockedRelicAndTooFewGemsAreRefused()
     {
         Define._coin = 1000000;
         Define._gemCount.Int = 99;
@@ -136,16 +137,17 @@ public class RelicRuneSkillTests : GameTest
         UIPanelRelic relics = Open<UIPanelRelic>(UIPanelLobby.eTab.Relic);
         Assert.Equal("Max", Text(Row<UIPanelRelicContent>(relics, 0), "m_strCoin"));
         Assert.False(Tap(Row<UIPanelRelicContent>(relics, 0), "m_btnReinforce"));
-        Click(Field<GameObject[]>(GameLobby.Instance.panelLobby, "m_btnTab")[(int)UIPanelLobby.eTab.Skill]);
-        Assert.Equal("MAX", Text(Row<UIPanelSkillContent>(Find<UIPanelSkill>(), 0), "m_strCost"));
-        Assert.False(Tap(Row<UIPanelSkillContent>(Find<UIPanelSkill>(), 0), "m_btnReinforce"));
-        Click(Field<GameObject[]>(GameLobby.Instance.panelLobby, "m_btnTab")[(int)UIPanelLobby.eTab.Rune]);
-        UIPanelRune runes = Find<UIPanelRune>();
+        Assert.Equal(Localization.Get("Relic14Condition"), Text(Row<UIPanelRelicContent>(relics, 14), "m_strStatPoint"));
+        Assert.False(Tap(Row<UIPanelRelicContent>(relics, 14), "m_btnReinforce"));
+        UIPanelSkill skills = Tab<UIPanelSkill>(UIPanelLobby.eTab.Skill);
+        Assert.Equal("MAX", Text(Row<UIPanelSkillContent>(skills, 0), "m_strCost"));
+        Assert.False(Tap(Row<UIPanelSkillContent>(skills, 0), "m_btnReinforce"));
+        UIPanelRune runes = Tab<UIPanelRune>(UIPanelLobby.eTab.Rune);
         Assert.Equal("50%", Text(Row<UIPanelRuneContent>(runes, 0), "m_strDescNext"));
         Assert.False(Tap(Row<UIPanelRuneContent>(runes, 0), "m_btnReinforce"));
         Assert.True(Tap(runes, "m_btnBuySlot4"));
         Assert.Equal(Localization.Get("NotEnoughGem"), Box());
-        Assert.Equal((99, 3, 100, 10), (Define._gemCount.Int, Define._runeSlotCount.Int, Define._runePieceCount.Int, Define._relicLv.At(0)));
+        Assert.Equal((99, 3, 100, 10, 0), (Define._gemCount.Int, Define._runeSlotCount.Int, Define._runePieceCount.Int, Define._relicLv.At(0), Define._relicLv.At(14)));
         Assert.Equal((20, "1000000"), (StaticData.SkillTable.Instance.GetLv(0), Define._coin.ToString()));
         NoScriptExceptions();
     }

@@ -30,6 +30,8 @@ public class ShopTests : GameTest
         Tab(UIPanelLobby.eTab.Shop);
         return lobby;
     }
+    // Long waits in one-second frames (the scripts here count on the clock, not on frames).
+    static void Minutes(int m) { float f = Engine.FrameTime; Engine.FrameTime = 1f; try { Seconds(m * 60); } finally { Engine.FrameTime = f; } }
     static long Ago(double minutes) { return DateTime.Now.AddMinutes(-minutes).ToBinary(); }
     static void StoreRaises(string evt, params object[] args)
     {
@@ -79,19 +81,17 @@ public class ShopTests : GameTest
         Assert.False(Loading());
         Assert.Equal(5, Define._gemCount.Int);
         Assert.Equal(0, Define._videoLastTime.At(0));
-        // Unity Ads locked seven hours ago (lock expired), the others just now: the pool is rebuilt with Unity Ads only.
+        // The networks the code locks (PlayerPrefs), all within six hours: no callback, a message.
+        foreach (string k in new[] { "DggA", "DggB", "DggC", "DggD" }) PlayerPrefs.SetString(k, Ago(1).ToString());
+        Click(Btn(0, "m_btnFreeVideo"), 2);
+        Assert.Equal(Localization.Get("VideoAdsTomorrow"), Msg());
+        // Unity Ads' lock is seven hours old: the pool is rebuilt with Unity Ads alone, and it plays.
         UnityEngine.Advertisements.Advertisement.TestFail = false;
         PlayerPrefs.SetString("DggA", Ago(420).ToString());
-        foreach (string k in new[] { "DggB", "DggC", "DggD" }) PlayerPrefs.SetString(k, Ago(1).ToString());
         Click(Btn(0, "m_btnFreeVideo"), 2);
         Assert.Equal(Localization.Get("ReceiveVideo"), Msg());
         Assert.False(PlayerPrefs.HasKey("DggA"));
-        PlayerPrefs.SetString("DggA", Ago(1).ToString());
-        Save(Define._gemCount.Int, () => Define._videoLastTime.SetAt(1, 0));
-        Tab(UIPanelLobby.eTab.Shop);
-        Click(Btn(1, "m_btnFreeVideo"), 2);
-        Assert.Equal(Localization.Get("VideoAdsTomorrow"), Msg());
-        Assert.Equal(0, Define._videoLastTime.At(1));
+        Assert.NotEqual(0, Define._videoLastTime.At(0));
         NoScriptExceptions();
     }
     [Fact]
@@ -251,6 +251,28 @@ public class ShopTests : GameTest
         Define.Instance.read_information();
         Assert.Equal(10, Define._gemCount.Int);
         Assert.Equal(0, Define._isPurchase);
+        NoScriptExceptions();
+    }
+    [Fact]
+    public void J48_InterstitialByLobbyTimerUnlessPurchasedAndHiddenBanner()
+    {
+        Save(0, () => Define._tutorialNo = 100 << 24);
+        EnterLobby();
+        Assert.NotNull(AdMobManager.Instance);
+        Assert.False(BannerView.Visible);
+        Tab(UIPanelLobby.eTab.Weapon);
+        Assert.Equal(0, InterstitialAd.Shown);
+        Minutes(20);
+        Tab(UIPanelLobby.eTab.Weapon);
+        Assert.Equal(1, InterstitialAd.Shown);
+        Tab(UIPanelLobby.eTab.Rune);
+        Assert.Equal(1, InterstitialAd.Shown);
+        Tab(UIPanelLobby.eTab.Shop);
+        Click(Btn(8, "m_btnBuyDollar"));
+        Minutes(20);
+        Tab(UIPanelLobby.eTab.Weapon);
+        Assert.Equal(1, InterstitialAd.Shown);
+        Assert.False(BannerView.Visible);
         NoScriptExceptions();
     }
 }

@@ -45,11 +45,12 @@ public class SystemTests : GameTest
         Assert.Equal(15, SavedStep());
         Finger(Field<GameObject>(field, "m_btnExit"));
         Finger(lobby.GetTabMenu(0));
-        Finger();
+        Finger(lobby.GetTabPanel(0).GetComponent<UIPanelWeapon>().GetConetnt(0).btnProduction);
         Seconds(3.5f);
+        Assert.Equal(1, StaticData.iWeapon.GetIdnr(0));
         Assert.Equal("Well done! Go back to the lobby.", TutorialText);
         OK();
-        Finger();
+        Finger(GameLobby.Instance.GetPanel<UIPanelMakingDone>("PanelMakingDone", false).btnExit);
         Finger(lobby.btnExit);
         Finger(main.btnBattle);
         Assert.Equal(16, SavedStep());

@@ -32,6 +32,8 @@ namespace UnityEngine
             ("GameAdventure", "GameAdventure.m_camera2dLayer02", new[] { "EasyMotion2D.Camera2D" }),
             ("GameAdventure", "GameAdventure.m_obPlayer", new[] { "UnityEngine.Rigidbody+EasyMotion2D.SpriteAnimation" }),
             ("GamePlay", "UIPanelPlay.m_animFlyWord", new[] { "UILabel" }),
+            ("GameLobby", "UIPanelLobby.m_buff", new[] { "m_index=0", "m_index=1", "m_index=2" }),
+            ("GamePlay", "UIPanelPlay.m_buff", new[] { "m_index=0", "m_index=1", "m_index=2" }),
             ("GamePlay", "UIPanelPlay.m_obAbility", new[] { "m_index=0", "m_index=1", "m_index=2", "m_index=3", "m_index=4", "m_index=5" }),
             ("GamePlay", "", new[] { "UIPanelTutorial" }),
             ("GameLobby", "", new[] { "UIPanelTutorial" }),

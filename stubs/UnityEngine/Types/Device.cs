@@ -72,18 +72,19 @@ namespace UnityEngine
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) => new TouchScreenKeyboard();
     }
 
-    // Native Android calls: each is recorded in Calls (class, method or field, arguments) and answers the default;
-    // an AndroidJavaObject answer is a new recording object named "<class>.<member>", so call chains go on.
+    // Native Android calls: each is recorded in Calls (class, method or field, arguments) and answers the default, or what a test
+    // put in Answers for that member (the device's state); an AndroidJavaObject answer is a new recording object named "<class>.<member>".
     public class AndroidJavaObject : IDisposable
     {
-        static AndroidJavaObject() => Engine.OnReset += Calls.Clear;
+        static AndroidJavaObject() => Engine.OnReset += () => { Calls.Clear(); Answers.Clear(); };
         public static readonly List<(string Class, string Member, object[] Args)> Calls = new List<(string, string, object[])>();
+        public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
         public readonly string className;
         internal AndroidJavaObject(string className) => this.className = className;
         T Answer<T>(string member, object[] args)
         {
             Calls.Add((className, member, args ?? new object[0]));
-            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member) : default;
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member) : Answers.TryGetValue(member, out var a) ? (T)a : default;
         }
         public void Call(string methodName, params object[] args) => Answer<object>(methodName, args);
         public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
