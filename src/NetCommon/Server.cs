@@ -4,8 +4,8 @@
  * when none is active. SendRequest serialises the parameters to JSON, encrypts them and posts them
  * through WWWManager as the MSG form field. CallbackLoadComplete decrypts the reply, and
  * CheckErrorPopup may abort everything on a transport failure. Otherwise Response passes the
- * result code to the requester and starts the next request. SetBaseUrl must be called before the
- * first request with a relative path.
+ * result code to the requester and starts the next request. Relative paths are joined to the base
+ * address, DEFAULT_SERVER unless SetBaseUrl changes it.
  */
 using System;
 using System.Collections;
@@ -252,7 +252,7 @@ public class Server
 
         StringBuilder str = new StringBuilder();
         // Trimming avoids doubled or missing slashes: a base of "x/" and a path of "/y" give
-        // "x/y". A null base makes TrimEnd throw.
+        // "x/y".
         str.Append(mBaseUrl.TrimEnd('/'));
         str.Append("/");
         str.Append(url.TrimStart('/'));
