@@ -235,20 +235,24 @@ public class BattleTests : GameTest
     [Fact]
     public void J73_TheResultSavesBestStageAndCoins()
     {
-        Player(0, 50, 1);
+        GameServer server = StartServer();
+        Define.Instance.LoginGameCenter(false);
+        Player(95, 50, 18, 18);
         Define._coin = 7;
         Define.Instance.save_information("Bb");
         GamePlay game = Start(Select());
-        for (int i = 0; i < 400 && game.isStarted; i++) { Tap(new Vector3(360, 1000)); Seconds(0.5f); }
+        Assert.Equal(90, game.stageNo);
+        for (int i = 0; i < 2000 && game.isStarted; i++) { Tap(new Vector3(360, 1000)); Seconds(0.5f); }
         UIPanelResult result = Find<UIPanelResult>();
         Assert.True(game.isPanelEnable("PanelResult"));
-        Assert.True(game.stageNo > 0);
         Assert.Equal(game.stageNo.ToString(), Text(result, "m_strLastStage"));
         Assert.Equal(game.GetKillMobCount.ToString(), Text(result, "m_strKillMobCount"));
-        Assert.Equal(game.GetCoin.ToString(), Text(result, "m_strCoin"));
+        Assert.Equal(Define.Instance.NumberToSpecialUnit(game.GetCoin), Text(result, "m_strCoin"));
         Assert.Equal("0", Text(result, "m_strRunePieceCount"));
         Assert.Contains(new KeyValuePair<string, long>("LEADERBOARD_ID_STAGE", game.stageNo), Prime31.PlayGameServices.SubmittedScores);
-        Assert.False(PlayerPrefs.HasKey("ReviewLobby"));
+        Assert.True(game.stageNo >= 100);                // a new hundred-stage block: review prompt and cloud save
+        Assert.Equal(1, PlayerPrefs.GetInt("ReviewLobby"));
+        Assert.Contains("savegamedata", server.Requests);
         Define.Instance.read_information();
         Assert.Equal(game.stageNo, Define._stageNo.Int);
         Assert.Equal((game.GetCoin + 7).ToString(), Define._coin.ToString());
