@@ -294,7 +294,7 @@ public class UIPanelWeaponContent : MonoBehaviour
 		this.m_portrait.MakePixelPerfect();
 		this.m_portrait.color = Color.black;
 		int lv = StaticData.iWeapon.GetLv(this.m_index);
-		int num4 = StaticData.iWeapon.GetMagicTypeA(0);
+		int num4 = StaticData.iWeapon.GetMagicTypeA(this.m_index);
 		StaticData.iWeapon.SetName(this.m_strName, weapon.ID, lv, num4);
 		this.m_strAttPoint.text = Localization.Get("AttPoint", new object[]
 		{

@@ -90,7 +90,8 @@ public class WeaponTests : GameTest
     public void J16_CraftNewWeaponsInEmptySlots()
     {
         Define._materialCount.SetAt(0, 2);
-        UIPanelWeapon tab = Open(0, 4, W(1, 0));
+        UIPanelWeapon tab = Open(0, 4, W(1, 0) | 1L << 40);
+        Assert.Equal(Color.white, Field<UILabel>(tab.GetConetnt(1), "m_strName").color); // an empty slot's name: not slot 0's magic colour
         UIPanelMakingDone done = Make(tab, 1, "m_btnProduction");
         Assert.Equal(Name(1, 0), Text(done, "m_strName"));
         Assert.False(Field<GameObject>(done, "m_shareBoard").activeSelf);
