@@ -23,7 +23,6 @@ public class BattleTests : GameTest
     static List<UIPanelSelectStageContent> Stages(UIPanelSelectStage s) { return Field<List<UIPanelSelectStageContent>>(s, "m_arrContent"); }
     static GamePlay Start(UIPanelSelectStage s) { Click(s.btnBattle, 3); return GamePlay.Instance; }
     static UIPanelPlay Hud() { return GamePlay.Instance.panelPlay; }
-    static string Text(object owner, string field) { return Field<UILabel>(owner, field).text; }
     static IEnumerable<T> Clients<T>() where T : GClient { return GamePlay.Instance.arrClient.OfType<T>(); }
     static Vector3 Screen(Vector3 local) { return local + new Vector3(360, 640); }
 

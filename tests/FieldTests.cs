@@ -18,7 +18,6 @@ public class FieldTests : GameTest
         return Find<UIPanelField>();
     }
 
-    static string Text(object owner, string field) { return Field<UILabel>(owner, field).text; }
 
     [Fact]
     public void J09_CollectMaterialsAndSpeedTheRefill()

@@ -84,5 +84,7 @@ public abstract class GameTest : IDisposable
         throw new MissingFieldException(owner.GetType().Name, name);
     }
 
+    protected static string Text(object owner, string label) { return Field<UILabel>(owner, label).text; }
+
     protected static void NoScriptExceptions() { Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions)); }
 }

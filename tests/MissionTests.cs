@@ -15,7 +15,6 @@ public class MissionTests : GameTest
         Define._mission.SetAt(id, (int)state << 16 | count);
         Define._missionTime.SetAt(id, (time ?? DateTime.Now).ToBinary());
     }
-    static string Text(object owner, string label) { return Field<UILabel>(owner, label).text; }
     static bool Tap(object owner, string button) { return Click(Field<GameObject>(owner, button)); }
     static GameObject Dot(string name) { return Field<GameObject>(GameLobby.Instance.panelLobby, name); }
 

@@ -13,7 +13,6 @@ public class RelicRuneSkillTests : GameTest
     }
     static T Open<T>(UIPanelLobby.eTab tab) where T : Component { EnterLobby(); return Tab<T>(tab); }
     static T Row<T>(object panel, int i) where T : Component { return Field<List<GameObject>>(panel, "m_arrContent")[i].GetComponent<T>(); }
-    static string Text(object owner, string label) { return Field<UILabel>(owner, label).text; }
     static bool Tap(object owner, string button) { return Click(Field<GameObject>(owner, button)); }
     static string Box() { return Text(Find<UIPanelMessagebox>(), "m_strContent"); }
 

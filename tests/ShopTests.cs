@@ -12,7 +12,6 @@ public class ShopTests : GameTest
 {
     static UIPanelShopContent Row(int i) { return Field<List<GameObject>>(FindAny<UIPanelShop>(), "m_arrContent")[i].GetComponent<UIPanelShopContent>(); }
     static GameObject Btn(int row, string name) { return Field<GameObject>(Row(row), name); }
-    static string Text(object owner, string label) { return Field<UILabel>(owner, label).text; }
     static string Msg() { UIPanelMessagebox b = Find<UIPanelMessagebox>(); return b == null ? null : Text(b, "m_strContent"); }
     static void Answer(string button) { Click(Field<GameObject>(Find<UIPanelMessagebox>(), button)); }
     static bool Loading() { return Engine.Components<UIPanelBasic>().Any(p => p.GetType() == typeof(UIPanelBasic) && p.gameObject.activeSelf); }

@@ -22,7 +22,6 @@ public class WeaponTests : GameTest
 
     static long W(int idnr, int lv) { return (long)idnr << 56 | (long)lv << 48; }
     static bool Press(UIPanelWeapon tab, int row, string button, int frames = 1) { return Click(Field<GameObject>(tab.GetConetnt(row), button), frames); }
-    static string Text(object owner, string field) { return Field<UILabel>(owner, field).text; }
     static string Name(int idnr, int lv) { return Localization.Get("WeaponName" + idnr.ToString("D2")) + (lv > 0 ? " +" + lv : ""); }
     static string Message() { return Text(Find<UIPanelMessagebox>(), "m_strContent"); }
 
