@@ -175,6 +175,7 @@ public class GameLobby : GameBasic
 		}
         
         CommonDefine.UpdateEnergyTime();
+        CommonDefine.UpdateAdventureLifeTime();
 	}
 	
 	void InvokeNoticNewWeapon ()

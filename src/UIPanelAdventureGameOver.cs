@@ -169,6 +169,7 @@ public class UIPanelAdventureGameOver : UIPanelBasic {
     }
 
     void UpdateLabel() {
+        CommonDefine.UpdateAdventureLifeTime();
         m_strRemainLife.text = "x" + Define._adventureLifeCount.Int;
         // The countdown is computed from the stored _adventureRestoreTime timestamp, and 300 is
         // passed through unchanged.

@@ -98,6 +98,7 @@ public class UIPanelAdventureStart : UIPanelBasic {
     }
 
     void UpdateLabel() {
+        CommonDefine.UpdateAdventureLifeTime();
         m_strRemainLife.text = "x" + Define._adventureLifeCount.Int;
         // The refill countdown is built from the shared restore timestamp, using the same call as
         // the game-over screen.

@@ -49,6 +49,24 @@ public class AdventureTests : GameTest
         NoScriptExceptions();
     }
 
+    [Fact]
+    public void AdventureLivesRefillOneEveryFiveMinutesUpToFive()
+    {
+        Save(100, 2, 35, DateTime.Now.AddSeconds(-650).ToBinary());
+        EnterLobby();
+        Assert.Equal("x4", Text(Find<UIPanelMain>(), "m_strRemainLifeCount"));
+        Define.Instance.read_information();
+        Assert.Equal(4, Define._adventureLifeCount.Int);
+        Assert.InRange(Define.Instance.DeltaTime(Define._adventureRestoreTime, DateTime.Now.ToBinary()).TotalSeconds, 49, 55);
+
+        Save(100, 4, 35, DateTime.Now.AddSeconds(-650).ToBinary());
+        Seconds(1);
+        Define.Instance.read_information();
+        Assert.Equal((5, 0L), (Define._adventureLifeCount.Int, Define._adventureRestoreTime));
+        Assert.Equal("00:00", Text(Find<UIPanelMain>(), "m_strRestoreTime"));
+        NoScriptExceptions();
+    }
+
     // From the lobby: sign in, the entry screen's Start, the scene's start button.
     static UIPanelAdventure Run()
     {

@@ -112,7 +112,7 @@ public class BattleTests : GameTest
         GamePlay game = Start(Select());
         GSword[] swords = Clients<GSword>().ToArray();
         Seconds(1);
-        Tap(Screen(swords[1].transform.localPosition));
+        Tap(Screen(swords[1].transform.localPosition) + new Vector3(3, 3));
         Assert.Equal(new[] { GSword.eState.Idle, GSword.eState.Attack }, swords.Select(s => s.GetState));
 
         for (int i = 0; i < 60 && game.stageNo == 0; i++) Seconds(0.5f);
@@ -138,12 +138,13 @@ public class BattleTests : GameTest
         Player(0, 30, 1);
         Define._skillLv = 1 | 1L << 40;                 // HP recovery and meteor learned
         Define.Instance.save_information("Bq");
+        Random.InitState(7);                            // the two enemies stand farther apart than the area's 150
         GamePlay game = Start(Select());
         Seconds(1);
         GameObject meteor = Hud().GetAbilityButton(5).gameObject;
         GEnemy target = Clients<GEnemy>().First(), other = Clients<GEnemy>().Last();
         Vector3 at = Screen(target.GetCenter());
-        bool apart = Vector3.Distance(target.GetCenter(), other.GetCenter()) > 150f;
+        Assert.True(Vector3.Distance(target.GetCenter(), other.GetCenter()) > 150f);
 
         Click(meteor);
         Assert.True(Field<GameObject>(Hud(), "m_obDragMessage").activeSelf);
@@ -159,8 +160,8 @@ public class BattleTests : GameTest
         Seconds(1);
         Assert.False(Define._isPause);
         Assert.False(target.isAlive(GClient.eType.Enemy));
-        Assert.True(!apart || other.isAlive(GClient.eType.Enemy));
-        Assert.True(game.GetKillMobCount >= 1);
+        Assert.True(other.isAlive(GClient.eType.Enemy));
+        Assert.Equal(1, game.GetKillMobCount);
         Define.Instance.read_information();
         Assert.Equal(5, Define._manaPoint.Int);
         Assert.NotEqual(0, Define._skillCooltime.At(5));
@@ -175,36 +176,31 @@ public class BattleTests : GameTest
     {
         Player(0, 50, 20);
         Define._wordMission.SetAt(1, 1);               // "BEAST": B already found
-        Define.Instance.save_information("Bz");
+        Define._tutorialNo = 100 << 24 | 0xF0FF00;      // the flying letter's tutorial (step 20) not seen yet
+        Define.Instance.save_information();
         Random.InitState(7);
         GamePlay game = Start(Select());
         UIPanelPlay hud = Hud();
         Animation fly = Field<Animation>(hud, "m_animFlyWord");
-        fly.GetClip("FlyWordMission00").length = 6f;
         Assert.Equal("1/5", Text(hud, "m_strWordQuestProgress"));
         for (int i = 0; i < 1800 && !fly.gameObject.activeSelf; i++) Seconds(1);
-        Seconds(1);
-        Assert.InRange(fly.transform.localPosition.x, 420f, 600f);
+        Seconds(2);
+        Assert.InRange(fly.transform.localPosition.x, 560f, 570f);
+        Assert.Equal("Tap the flying letter to collect it.", Text(UIPanelTutorial.Instance, "m_strContent"));
+        Assert.True(Define._isPause);
+        Click(Field<GameObject>(UIPanelTutorial.Instance, "m_btnOK"));
+        Assert.False(Define._isPause);
         char letter = fly.GetComponentInChildren<UILabel>().text[0];
+        Assert.NotEqual('B', letter);                   // seed 7: a letter not found yet
 
         Assert.True(Click(fly.gameObject));
-        hud.gameObject.SendMessage("onAnimationEvent", "obWordMission");
         Seconds(1);
         Assert.False(fly.gameObject.activeSelf);
         Define.Instance.read_information();
         int slot = "BEAST".IndexOf(letter) + 1;
         Assert.Equal(1, Define._wordMission.At(slot));
-        if (letter == 'B')
-        {
-            Assert.Equal(1, game.GetRunePieceCount);
-            Assert.Equal(1, Define._runePieceCount.Int);
-            Assert.True(Engine.Components<GObjectDrop>().Any(d => d.gameObject.activeInHierarchy));
-        }
-        else
-        {
-            Assert.Equal("2/5", Text(hud, "m_strWordQuestProgress"));
-            Assert.True(Field<UILabel[]>(hud, "m_strWordEnable")[slot - 1].gameObject.activeSelf);
-        }
+        Assert.Equal("2/5", Text(hud, "m_strWordQuestProgress"));
+        Assert.True(Field<UILabel[]>(hud, "m_strWordEnable")[slot - 1].gameObject.activeSelf);
         NoScriptExceptions();
     }
 

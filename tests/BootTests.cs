@@ -22,7 +22,6 @@ public class BootTests : GameTest
     internal static void Returning() { Define._tutorialNo = 100 << 24; Define.Instance.save_information(); }
 
     static GameObject[] Panels(GameLobby lobby) { return Field<GameObject[]>(lobby.panelLobby, "m_panel"); }
-    static string Label(object owner, string field) { return Field<UILabel>(owner, field).text; }
 
     [Fact]
     public void J01_BootReachesTheLobbyWithTheServersMoreGamesListAndFlags()
@@ -46,13 +45,13 @@ public class BootTests : GameTest
     }
 
     [Fact]
-    public void J01_BootWithNoServerOrNoNetworkStillReachesTheLobby()
+    public void BootWithNoServerOrNoNetworkStillReachesTheLobby()
     {
         // No server: the resource check ends with a network error; the logo still fills and moves on.
         Boot("GameLogo");
         Seconds(2.8f);
         GameLogo logo = Find<GameLogo>();
-        Assert.Equal("Ver 2.42", Label(logo, "m_strVersion"));
+        Assert.Equal("Ver 2.42", Text(logo, "m_strVersion"));
         Assert.Equal(1f, Field<UISprite>(logo, "m_progress").fillAmount);
         RunUntil("GameLobby");
         Assert.Equal(BootScenes, Engine.LoadedScenes);
@@ -123,18 +122,18 @@ public class BootTests : GameTest
         Returning();
         PlayerPrefs.SetInt("NewWeaponGet", 1);
         UIPanelLobby lobby = EnterLobby().panelLobby;
-        Assert.Equal("12.3A", Label(lobby, "m_strCoin"));
-        Assert.Equal("77", Label(lobby, "m_strGem"));
-        Assert.Equal("2/4", Label(lobby, "m_strWeaponNum"));
+        Assert.Equal("12.3A", Text(lobby, "m_strCoin"));
+        Assert.Equal("77", Text(lobby, "m_strGem"));
+        Assert.Equal("2/4", Text(lobby, "m_strWeaponNum"));
         UILabel[] mats = Field<UILabel[]>(lobby, "m_strMaterial");
         UISprite[] matSprites = Field<UISprite[]>(lobby, "m_sprMaterial");
         Assert.Equal(new[] { "5", "7", "" }, mats.Take(3).Select(l => l.text));
         Assert.Equal(new[] { "lobby_material01_00", "lobby_material02_01" }, matSprites.Skip(1).Take(2).Select(s => s.spriteName));
-        Assert.Equal("CP: 36", Label(lobby, "m_strCombatPoint"));   // ATK 26 (weapon 3 +2) + 10 (weapon 1)
+        Assert.Equal("CP: 36", Text(lobby, "m_strCombatPoint"));   // ATK 26 (weapon 3 +2) + 10 (weapon 1)
         Assert.False(Field<UILabel>(lobby, "m_strEmpty").gameObject.activeSelf);
         Assert.True(Field<GameObject>(lobby, "m_obMissionNotic").activeSelf);
         UIPanelMessagebox box = Find<UIPanelMessagebox>();
-        Assert.Equal("You got a new weapon!", Label(box, "m_strContent"));
+        Assert.Equal("You got a new weapon!", Text(box, "m_strContent"));
         Assert.False(PlayerPrefs.HasKey("NewWeaponGet"));
         Define.Instance.read_information();
         Assert.Equal(StaticData.iMission.eState.GetReward, StaticData.MissionTable.Instance.GetInfo[7].GetState());
@@ -162,13 +161,6 @@ public class BootTests : GameTest
         Assert.True(lobby.btnExit.activeSelf);
         Click(Field<GameObject>(lobby, "m_btnBook"));
         Assert.True(panels[(int)UIPanelLobby.eTab.Book].activeSelf);
-        Click(Field<GameObject>(lobby, "m_btnOption"));
-        Assert.True(game.isPanelEnable("PanelOption"));
-
-        Input.PressKey(KeyCode.Escape);
-        Frames(2);
-        Assert.False(game.isPanelEnable("PanelOption"));
-        Assert.True(panels[(int)UIPanelLobby.eTab.Book].activeSelf);
         Input.PressKey(KeyCode.Escape);
         Frames(2);
         Assert.True(panels[(int)UIPanelLobby.eTab.Main].activeSelf);
@@ -176,10 +168,21 @@ public class BootTests : GameTest
         Input.PressKey(KeyCode.Escape);
         Frames(2);
         UIPanelMessagebox box = Find<UIPanelMessagebox>();
-        Assert.Equal("Quit the game?", Label(box, "m_strContent"));
-        Assert.False(Application.HasQuit);
+        Assert.Equal("Quit the game?", Text(box, "m_strContent"));
         Click(Field<GameObject>(box, "m_btbCancel"));
         Assert.False(Application.HasQuit || game.isPanelEnable("PanelMessagebox"));
+
+        Click(Field<GameObject>(lobby, "m_btnOption"));
+        Click(Field<GameObject>(game.GetPanel<UIPanelOption>("PanelOption", false), "m_btnDataSave"), 2);
+        Assert.Equal("[FFFF00]local-player[FFFFFF]\n\n\nSave your data to the server?", Text(box, "m_strContent"));
+        Input.PressKey(KeyCode.Escape);                   // the box is on top of the option
+        Frames(2);
+        Assert.False(game.isPanelEnable("PanelMessagebox"));
+        Assert.True(game.isPanelEnable("PanelOption"));
+        Input.PressKey(KeyCode.Escape);
+        Frames(2);
+        Assert.False(game.isPanelEnable("PanelOption"));
+
         Input.PressKey(KeyCode.Escape);
         Frames(2);
         Click(Field<GameObject>(box, "m_btnOK"));
@@ -218,7 +221,7 @@ public class BootTests : GameTest
         Click(contents[1]);
         UIPanelWeaponInfo info = Find<UIPanelWeaponInfo>();
         Assert.Equal(new[] { "Sword 1", "ATK 10", "DEF 200", "ATK +5%", "" },
-            new[] { "m_strName", "m_strAttPoint", "m_strDefPoint", "m_strMagicPoint1", "m_strMagicPoint2" }.Select(f => Label(info, f)));
+            new[] { "m_strName", "m_strAttPoint", "m_strDefPoint", "m_strMagicPoint1", "m_strMagicPoint2" }.Select(f => Text(info, f)));
         Assert.Equal("weapon_00_00", Field<UISprite>(info, "m_portrait").spriteName);
         UISprite stamina = Field<UISprite>(info, "m_sprMagicStamina");
         Assert.True(stamina.transform.parent.gameObject.activeSelf);
@@ -227,7 +230,7 @@ public class BootTests : GameTest
         Click(Field<GameObject>(info, "m_btnOK"));
         Assert.False(info.gameObject.activeSelf);
         Click(contents[0]);
-        Assert.Equal(new[] { "Sword 3 +2", "ATK 26", "DEF 405" }, new[] { "m_strName", "m_strAttPoint", "m_strDefPoint" }.Select(f => Label(info, f)));
+        Assert.Equal(new[] { "Sword 3 +2", "ATK 26", "DEF 405" }, new[] { "m_strName", "m_strAttPoint", "m_strDefPoint" }.Select(f => Text(info, f)));
         Assert.False(stamina.transform.parent.gameObject.activeSelf);
         NoScriptExceptions();
     }

@@ -56,19 +56,4 @@ public class DataTests : GameTest
         Assert.Equal((1 << 16 | 3, iMission.eState.GetReward, 3), (Define._mission.At(3), missions[3].GetState(), missions[3].GetCount()));
         Assert.Equal((1 << 16 | 1, true), (Define._mission.At(7), Define._missionTime.At(7) != 0));
     }
-
-    [Fact]
-    public void LanguageSwitch_ChangesTheTextLocalizationGives()
-    {
-        Assert.Equal(("English", "Notice"), (Localization.language, Localization.Get("Title")));
-        PlayerPrefs.SetInt("Ae", 1);
-        Define.Instance.read_option();
-        Assert.Equal(("Korean", "알림", "공격력 12"), (Localization.language, Localization.Get("Title"), Localization.Get("AttPoint", "12")));
-        Define._language = 2;
-        Define.Instance.SettingLanguage();
-        Assert.Equal("알림", Localization.Get("Title"));
-        Define._language = 0;
-        Define.Instance.SettingLanguage();
-        Assert.Equal("Notice", Localization.Get("Title"));
-    }
 }

@@ -141,7 +141,7 @@ public class DefineTests : GameTest
         BigInteger huge = big * big + 7;
         Assert.Equal("75625" + new string('0', 29) + "7", huge.ToString());
         Assert.Equal(big.ToString(), ((huge - 7) / big).ToString());
-        Assert.True(5 < big && big > 5 && big >= big && big <= big && !(big < big));
+        Assert.True(5 < big && big > 5 && big >= new BigInteger(275000000000000000) && big <= huge && !(huge < big) && !(big > huge));
 
         BigInteger hp = 10;
         hp -= 25;

@@ -90,7 +90,7 @@ public class FieldTests : GameTest
         UIPanelField field = OpenField(1, 3);
         Assert.Equal("5/10", Text(field, "m_strCanMaterialNum"));
         Assert.Matches("00:(2[0-9]|30)", Text(field, "m_strTime"));
-        LocalPushManager.Instance.SendMessage("OnApplicationPause", true);
+        Engine.Pause(true);
         var push = AndroidJavaObject.Calls.Last();
         Assert.Equal("LocalNotification", push.Member);
         Assert.InRange((int)push.Args[1], 260, 270);
@@ -110,7 +110,7 @@ public class FieldTests : GameTest
         Assert.Equal("MAX", Text(field, "m_strTime"));
         Field<GameObject[]>(field, "m_obFieldScreen")[0].SendMessage("OnPress", true);
         AndroidJavaObject.Calls.Clear();
-        LocalPushManager.Instance.SendMessage("OnApplicationPause", true);
+        Engine.Pause(true);
         Assert.Equal(new[] { "CancelNotification" }, AndroidJavaObject.Calls.Where(c => c.Class.EndsWith("GetInstance")).Select(c => c.Member));
         Define.Instance.read_information();
         Assert.Equal(10, Define._energyPoint.Int);

@@ -41,8 +41,11 @@ public class OptionTests : GameTest
         Assert.Equal(40, Application.targetFrameRate);
         Assert.False(Off(option, "m_offBGM") || Off(option, "m_offEffectSnd") || Off(option, "m_offAlarm"));
         Assert.True(Off(option, "m_offBattery"));
+        AudioSource music = Field<List<AudioSource>>(AudioManager.Instance, "m_vBgaAudioSource").Single(s => s.isPlaying);
+        Assert.Equal(("bgm_lobby", 1f), (music.clip.name, music.volume));
 
         Tap(option, "m_btnBGM");
+        Assert.Contains(Field<List<AudioSource>>(AudioManager.Instance, "m_vEffectAudioSources"), s => s.isPlaying && s.clip.name == "button02" && s.volume == 1f);
         Tap(option, "m_btnEffectSnd");
         Tap(option, "m_btnAlarm");
         Tap(option, "m_btnBattery");
@@ -154,18 +157,18 @@ public class OptionTests : GameTest
         UIPanelLanguage panel = GameLobby.Instance.GetPanel<UIPanelLanguage>("PanelLanguage", false);
         GameObject[] buttons = Field<GameObject[]>(panel, "m_btnLanguage");
         Assert.Same(buttons[0].transform, Field<GameObject>(panel, "m_obCheck").transform.parent);
-        Assert.True(Click(buttons[1]));
-        Assert.Same(buttons[1].transform, Field<GameObject>(panel, "m_obCheck").transform.parent);
+        Assert.True(Click(buttons[2]));
+        Assert.Same(buttons[2].transform, Field<GameObject>(panel, "m_obCheck").transform.parent);
         Tap(panel, "m_btnOK");
         Assert.Equal("Change the language? The lobby will reload.", BoxText);
         Tap(Box, "m_btnOK");
         Until(() => Engine.LoadedScenes.Count(s => s == "GameLobby") == 2);
         Seconds(2);
         UIPanelMain main = FindAny<UIPanelMain>();
-        Assert.StartsWith("에너지 ", Field<UILabel[]>(main, "m_strPoint")[5].text);
+        Assert.StartsWith("エネルギー ", Field<UILabel[]>(main, "m_strPoint")[5].text);
         Define.Instance.read_option();
-        Assert.Equal(1, Define._language);
-        Assert.Equal("Korean", Localization.language);
+        Assert.Equal(2, Define._language);
+        Assert.Equal("Japanese", Localization.language);
         NoScriptExceptions();
     }
 

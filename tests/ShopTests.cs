@@ -139,6 +139,7 @@ public class ShopTests : GameTest
         Assert.Equal(0, Define._paidBufLastTime.At(0));
         Assert.False(Field<UILabel>(buff, "m_strTime").gameObject.activeSelf);
         Assert.Equal("x1", Text(Row(4), "m_strUseItemCount"));
+        Assert.Equal(new[] { 4 }, Enumerable.Range(0, 12).Where(i => Btn(i, "m_btnUseItem").activeSelf));
         Assert.True(Click(Btn(4, "m_btnUseItem")));
         Seconds(1);
         Assert.Matches("^(60:00|59:5.)$", Text(buff, "m_strTime"));

@@ -114,7 +114,8 @@ public class SystemTests : GameTest
         Define.Instance.save_information("Bd");
         EnterLobby();
         Assert.Null(BoxText);
-        FindAny<AntiCheatManager>().SendMessage("OnHackDetected");
+        CodeStage.AntiCheat.Detectors.CheatDetector.CheatRunning = true;
+        Frames(2);
         Assert.Equal("A cheating tool was found. Your data will be reset.", BoxText);
         Assert.True(Click(Field<GameObject>(Box, "m_btnCenterOK")));
         Assert.True(Application.HasQuit);

@@ -47,6 +47,10 @@ public class WeaponTests : GameTest
         Press(tab, 2, "m_btnReinforce");
         Assert.Equal(8, iWeapon.GetLv(2));
         Assert.Equal(1, iWeapon.GetReinforceFailCount(2));
+        GameObject failed = Field<GameObject>(GameLobby.Instance.panelLobby, "m_obReinforceFailed");
+        Assert.True(failed.activeSelf);
+        Seconds(1);
+        Assert.False(failed.activeSelf);
         Click(Field<GameObject>(tab, "m_btnPerfect"));
         Assert.Equal("2.7A", Text(tab.GetConetnt(1), "m_strCoin"));
         Press(tab, 1, "m_btnReinforce");
@@ -170,8 +174,8 @@ public class WeaponTests : GameTest
         Assert.Equal(2, compose.GetDest);
         Click(Field<GameObject>(compose, "m_btnCompose"));
         UIPanelComposeRun run = Find<UIPanelComposeRun>();
-        run.gameObject.SendMessage("onAnimationEvent", "Compose");
-        Frames(2);
+        Assert.True(run.gameObject.activeSelf);
+        Seconds(2);
         UIPanelMakingDone done = Find<UIPanelMakingDone>();
         Assert.Equal(Name(41, 0), Text(done, "m_strName"));
         Assert.True(Field<GameObject>(done, "m_shareBoard").activeSelf);

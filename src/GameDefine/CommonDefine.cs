@@ -141,6 +141,34 @@ public class CommonDefine
         }
     }
 	
+	/*** <summary>모험 생명 회복</summary><br>
+	You	: 300초마다 생명 하나, 새 플레이어가 가진 5개까지. 최대가 되면 시계를 멈춘다(0).<br> */
+	public static void UpdateAdventureLifeTime()
+	{
+		const int maxLife = 5;
+		const double reqTimer = 300.0;
+		int currLife = GameDefine.Define._adventureLifeCount.Int;
+
+		if (currLife < maxLife && GameDefine.Define._adventureRestoreTime != 0)
+		{
+			double dSec = GameDefine.Define.Instance.DeltaTime(GameDefine.Define._adventureRestoreTime, System.DateTime.Now.ToBinary()).TotalSeconds;
+
+			if (dSec >= reqTimer)
+			{
+				while (dSec >= reqTimer && currLife < maxLife)
+				{
+					dSec -= reqTimer;
+					currLife++;
+				}
+
+				GameDefine.Define._adventureRestoreTime = currLife >= maxLife ? 0 : System.DateTime.Now.AddSeconds(-dSec).ToBinary();
+				GameDefine.Define._adventureLifeCount.Int = currLife;
+				GameDefine.Define.Instance.save_information("Ck", false);
+				GameDefine.Define.Instance.save_information("Cl", false);
+			}
+		}
+	}
+
 	/*** <summary>에너지 포인트가 채워지는 시간</summary><br>
 	You	: 최종적인 에너지 포인트 채워지는 타이밍.<br>
 	return (float) : 채워지는 시간<br> */

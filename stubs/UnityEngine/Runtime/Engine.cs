@@ -61,6 +61,7 @@ namespace UnityEngine
                     if (!i.mb.destroyed && !Call(i.mb, i.name)) Error(i.mb.GetType().Name + ".Invoke", "Trying to Invoke method: " + i.mb.GetType().Name + "." + i.name + " couldn't be called.");
                 }
                 phase = 1; Resume(false);
+                foreach (var a in Components<Animation>()) a.Advance();
                 foreach (var m in Live()) if (m.started) Call(m, "LateUpdate");
                 foreach (var m in Live()) if (m.started) Call(m, "OnGUI");
                 phase = 2; Resume(true);
@@ -68,6 +69,9 @@ namespace UnityEngine
                 if (pendingScene != null) { var s = pendingScene; pendingScene = null; SceneLoader.Load(s); }
             }
         }
+
+        // The player leaves the app (true) or comes back to it (false): OnApplicationPause to the live scripts.
+        public static void Pause(bool paused) { foreach (var m in Live()) Call(m, "OnApplicationPause", paused, true); }
 
         static List<MonoBehaviour> Live() => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<MonoBehaviour>().Where(m => m.on).ToList();
 
@@ -116,21 +120,27 @@ namespace UnityEngine
         internal static void Activate(GameObject root)
         {
             foreach (var g in root.Tree(false).ToList())
+            {
                 foreach (var m in g.comps.OfType<MonoBehaviour>().ToArray())
                 {
                     if (m.destroyed || !g.activeInHierarchy) continue;
                     if (!m.awoken) { m.awoken = true; Call(m, "Awake"); }
                     if (m.on && !m.live && !m.destroyed && g.activeInHierarchy) { m.live = true; Call(m, "OnEnable"); }
                 }
+                foreach (var a in g.comps.OfType<Animation>()) if (a.on && !a.live && g.activeInHierarchy) { a.live = true; a.Play(); }
+            }
         }
         internal static void Deactivate(List<GameObject> was)
         {
             foreach (var g in was)
+            {
                 foreach (var m in g.comps.OfType<MonoBehaviour>().ToArray())
                 {
                     coroutines.ForEach(c => { if (c.owner == m) c.done = true; });
                     if (m.live) { m.live = false; Call(m, "OnDisable"); }
                 }
+                foreach (var a in g.comps.OfType<Animation>()) { a.live = false; a.Stop(); }
+            }
         }
 
         internal static Component Attach(GameObject g, Type t, bool required)

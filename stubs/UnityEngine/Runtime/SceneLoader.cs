@@ -86,15 +86,30 @@ namespace UnityEngine
             var go = new GameObject(name ?? script) { active = false };
             var t = FindType(script);
             if (t != null) Add(b, go, t);
-            foreach (var part in Entries(path, "").SelectMany(e => e.parts).SelectMany(p => p.Split('+'))) if (FindType(part) is Type pt) Add(b, go, pt); else if (part.Contains('=')) Set(go, part.Split('='));
+            foreach (var part in Entries(path, "").SelectMany(e => e.parts).SelectMany(p => p.Split('+'))) if (FindType(part) is Type pt) Add(b, go, pt); else if (part.Contains('=')) Set(b, go, part.Split('='));
             return go;
         }
 
-        // "m_field=value": a serialized value the prefab holds, on the component of the root (or element) that declares the field.
-        static void Set(GameObject go, string[] kv)
+        // "m_field=value": a serialized value the prefab holds, on the component of the root (or element) that declares the field or property:
+        // a number, text or flag, a vector "x,y,z", or the object holding the named script of the same build. "name=" and "active=" are the
+        // object's own name and saved active state.
+        static void Set(Build b, GameObject go, string[] kv)
         {
+            if (kv[0] == "name") { go.name = kv[1]; return; }
+            if (kv[0] == "active") { go.active = bool.Parse(kv[1]); return; }
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             foreach (var c in go.comps) for (var t = c.GetType(); t != null; t = t.BaseType)
-                if (t.GetField(kv[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(c, Convert.ChangeType(kv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture)); return; }
+            {
+                var f = t.GetField(kv[0], all);
+                var p = f == null ? t.GetProperty(kv[0], all) : null;
+                var ft = f?.FieldType ?? p?.PropertyType;
+                if (ft == null) continue;
+                var n = ft == typeof(Vector3) ? kv[1].Split(',').Select(x => Convert.ToSingle(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray() : null;
+                var v = n != null ? new Vector3(n[0], n[1], n[2]) : ft == typeof(GameObject) ? b.made.First(m => m.GetType().Name == kv[1]).gameObject
+                    : Convert.ChangeType(kv[1], ft, System.Globalization.CultureInfo.InvariantCulture);
+                if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
+                return;
+            }
         }
 
         static Component Add(Build b, GameObject go, Type t, int depth = 0)
@@ -109,13 +124,19 @@ namespace UnityEngine
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     var ft = f.FieldType;
                     var et = ft.IsArray ? ft.GetElementType() : ft;
+                    var spec = Spec(b.path, ot.Name + "." + f.Name) ?? Spec(b.path, t.Name + "." + f.Name);
                     if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et))
                     {
-                        if (f.GetValue(c) == null && (ft == typeof(string) || ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+                        if (f.GetValue(c) == null && spec != null && typeof(Object).IsAssignableFrom(et)) // assets (clips) named by the table
+                        {
+                            var assets = Array.CreateInstance(et, spec.Length);
+                            for (int i = 0; i < spec.Length; i++) assets.SetValue(Blank(et, spec[i]), i);
+                            f.SetValue(c, ft.IsArray ? assets : assets.GetValue(0));
+                        }
+                        else if (f.GetValue(c) == null && (ft == typeof(string) || ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
                             f.SetValue(c, ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(et, 0) : Activator.CreateInstance(ft));
                         continue;
                     }
-                    var spec = Spec(b.path, ot.Name + "." + f.Name) ?? Spec(b.path, t.Name + "." + f.Name);
                     if (f.FieldType.IsArray)
                     {
                         var a = (Array)f.GetValue(c);
@@ -136,7 +157,7 @@ namespace UnityEngine
             if (t != typeof(GameObject) && !IsScript(t)) { var frame = new GameObject(name + "Frame"); frame.transform.up = owner.transform; owner.transform.children.Add(frame.transform); owner = frame; }
             go.transform.up = owner.transform; owner.transform.children.Add(go.transform);
             var main = t == typeof(GameObject) ? null : Add(b, go, t, depth + 1);
-            foreach (var part in (spec ?? "").Split('+', StringSplitOptions.RemoveEmptyEntries)) if (FindType(part) is Type pt) Add(b, go, pt, depth + 1); else if (part.Contains('=')) Set(go, part.Split('='));
+            foreach (var part in (spec ?? "").Split('+', StringSplitOptions.RemoveEmptyEntries)) if (FindType(part) is Type pt) Add(b, go, pt, depth + 1); else if (part.Contains('=')) Set(b, go, part.Split('='));
             return (Object)main ?? go;
         }
 

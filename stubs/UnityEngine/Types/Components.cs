@@ -48,26 +48,50 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        internal readonly List<(float time, string function, string argument)> events = new List<(float, string, string)>();
         public float length { get; set; } = 1f;
         public void SampleAnimation(GameObject go, float time) { }
     }
 
-    // Legacy animation: a clip (1 s long) exists for every name asked for; Play(name) plays it for its length.
+    // Legacy animation. The clips the prefab holds come from the content table ("animationClips=name:length[:time:function[:argument]];...",
+    // the first is the default clip, played when the object is enabled, as "play automatically"); any other name asked for is a 1 s clip
+    // without events. Play(name) plays a clip once for its length; each event the playing clip passes is sent to this object.
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+        internal string animationClips;
+        internal bool live;
         string current;
-        float start;
+        float start, passed;
         public AnimationClip clip;
         public AnimationClip GetClip(string name)
         {
+            Load();
             if (!clips.TryGetValue(name, out var c)) clips[name] = c = new AnimationClip { name = name };
             return c;
         }
+        void Load()
+        {
+            foreach (var p in (animationClips ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries).Select(c => c.Split(':')))
+            {
+                var c = clips[p[0]] = new AnimationClip { name = p[0], length = Number(p[1]) };
+                if (p.Length > 3) c.events.Add((Number(p[2]), p[3], p.Length > 4 ? p[4] : ""));
+                clip ??= c;
+            }
+            animationClips = null;
+        }
+        static float Number(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
         public bool IsPlaying(string name) => current == name && Time.time - start < GetClip(name).length;
-        public bool Play() => clip != null && Play((clips[clip.name] = clip).name);
-        public bool Play(string animation) { current = animation; start = Time.time; return true; }
+        public bool Play() { Load(); return clip != null && Play((clips[clip.name] = clip).name); }
+        public bool Play(string animation) { current = animation; start = Time.time; passed = -1; return true; }
         public void Stop() => current = null;
+        internal void Advance()
+        {
+            if (current == null || !isActiveAndEnabled) return;
+            var c = GetClip(current);
+            float from = passed, now = passed = Math.Min(Time.time - start, c.length);
+            foreach (var e in c.events) if (e.time > from && e.time <= now && current == c.name) gameObject.SendMessage(e.function, e.argument);
+        }
     }
 
     public class ParticleSystem : Component
