@@ -220,12 +220,12 @@ public class ShopTests : GameTest
         lobby = EnterLobby();
         restore = Field<GameObject>(lobby.panelLobby, "m_btnQueryInventory");
         Assert.True(Click(restore, 2));
-        Until(() => server.Requests.Contains("recordpurchase"));
+        Until(() => server.Purchases.Count > 0);
         Assert.False(restore.activeSelf || Loading());
         Assert.Empty(GoogleIAB.TestPurchases);
         Assert.True(lobby.panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Shop).activeSelf);
         Assert.Equal("610", Text(lobby.panelLobby, "m_strGem"));
-        Assert.Contains("recordpurchase", server.Requests);
+        Assert.Equal(new[] { "android gem_600 GPA.0001" }, server.Purchases);
         Define.Instance.read_information();
         Assert.Equal(610, Define._gemCount.Int);
         NoScriptExceptions();

@@ -32,18 +32,16 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        public static bool TestFail;
         public static int Shown;
         bool loaded;
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        static InterstitialAd() { Engine.OnReset += () => { TestFail = false; Shown = 0; }; }
+        static InterstitialAd() { Engine.OnReset += () => Shown = 0; }
 
         public InterstitialAd(string adUnitId) { }
 
-        // A failing interstitial never loads.
-        public void LoadAd(AdRequest request) { loaded = !TestFail; }
+        public void LoadAd(AdRequest request) { loaded = true; }
 
         public bool IsLoaded() { return loaded; }
 

@@ -18,8 +18,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
     public struct ObscuredFloat
     {
-        static int cryptoKey = new Random().Next();
-
-        public static void SetNewCryptoKey(int newKey) { cryptoKey = newKey; }
+        public static void SetNewCryptoKey(int newKey) { }
     }
 }

@@ -24,7 +24,6 @@ namespace EasyMotion2D
 
     public class SpriteAnimationState
     {
-        public string name;
         public float length = 1f, time;
         public bool loop, playing;
         public float normalizedTime { get => time / length; set => time = value * length; }
@@ -38,7 +37,7 @@ namespace EasyMotion2D
 
         public SpriteAnimationState this[string name]
         {
-            get { if (!mStates.TryGetValue(name, out var s)) mStates[name] = s = new SpriteAnimationState { name = name }; return s; }
+            get { if (!mStates.TryGetValue(name, out var s)) mStates[name] = s = new SpriteAnimationState(); return s; }
         }
 
         public bool isPlaying { get { foreach (var s in mStates.Values) if (s.playing) return true; return false; } }

@@ -17,6 +17,7 @@ public class GameServer : IDisposable
     public int Port { get; private set; }
     public string Host { get { return "127.0.0.1:" + Port; } }
     public List<string> Requests = new List<string>();
+    public List<string> Purchases = new List<string>();  // "os productid receipt" of each recorded purchase
 
     public static GameServer Start(int port = 0)
     {
@@ -76,6 +77,7 @@ public class GameServer : IDisposable
                     return JsonSerializer.Serialize(new Dictionary<string, object> { { "result", 1 }, { "GameData", data } });
                 }
             case "recordpurchase":
+                lock (Purchases) Purchases.Add(string.Join(" ", form["os"], form["productid"], form["receipt"]));
                 return "{\"result\":\"true\"}";
             case "verifyinapppurchasenew":
                 return "{\"result\":\"false\"}";

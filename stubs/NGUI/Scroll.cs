@@ -38,29 +38,26 @@ public class UIScrollView : MonoBehaviour
 
 public class UIDragScrollView : MonoBehaviour { }
 
-// Both containers lay out their active children one frame after repositionNow, in name order when sorted.
+// Both containers lay out their active children one frame after repositionNow, in name order, in 200 x 200 cells
+// (the grid in one row, the table in rows of its columns).
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-    public Arrangement arrangement;
-    public float cellWidth = 200f, cellHeight = 200f;
-    public int maxPerLine;
-    public bool sorted = true;
     bool mReposition;
     public bool repositionNow { set => mReposition = value; }
     void Update() { if (mReposition) Reposition(); }
-    public void Reposition() { mReposition = false; Lay(transform, sorted, maxPerLine, arrangement == Arrangement.Vertical, cellWidth, cellHeight); }
+    public void Reposition() { mReposition = false; Lay(transform, 0); }
 
-    internal static void Lay(Transform root, bool sort, int perLine, bool vertical, float w, float h)
+    internal static void Lay(Transform root, int perLine)
     {
+        const float w = 200f, h = 200f;
         var list = new List<Transform>();
         foreach (Transform t in root) if (t.gameObject.activeSelf) list.Add(t);
-        if (sort) list.Sort((a, b) => string.CompareOrdinal(a.gameObject.name, b.gameObject.name));
+        list.Sort((a, b) => string.CompareOrdinal(a.gameObject.name, b.gameObject.name));
         for (int i = 0; i < list.Count; i++)
         {
             int a = perLine > 0 ? i % perLine : i, b = perLine > 0 ? i / perLine : 0;
             var p = list[i].localPosition;
-            p.x = (vertical ? b : a) * w; p.y = -(vertical ? a : b) * h;
+            p.x = a * w; p.y = -b * h;
             list[i].localPosition = p;
         }
     }
@@ -69,12 +66,10 @@ public class UIGrid : MonoBehaviour
 public class UITable : MonoBehaviour
 {
     public int columns;
-    public float cellWidth = 200f, cellHeight = 200f;
-    public bool sorted = true;
     bool mReposition;
     public bool repositionNow { set => mReposition = value; }
     void Update() { if (mReposition) Reposition(); }
-    public void Reposition() { mReposition = false; UIGrid.Lay(transform, sorted, columns, false, cellWidth, cellHeight); }
+    public void Reposition() { mReposition = false; UIGrid.Lay(transform, columns); }
 }
 
 public static class NGUITools

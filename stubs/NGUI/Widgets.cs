@@ -33,8 +33,6 @@ public class UIPanel : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
     public UILabel label;
-    string mValue = "";
     public bool isSelected { get; set; }
-    public string value { get => mValue; set { mValue = value; if (label != null) label.text = value; } }
-    public void Set(string v) => value = v;
+    public void Set(string v) { if (label != null) label.text = v; }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): log-in succeeds locally unless a test says it fails.
+// Stand-in for the Facebook SDK (Facebook.Unity): log-in succeeds locally.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,17 +11,15 @@ namespace Facebook.Unity
     {
         class LoginResult : ILoginResult { }
 
-        public static bool TestFail;
-
         public static bool IsLoggedIn { get; private set; }
 
-        static FB() { Engine.OnReset += () => TestFail = IsLoggedIn = false; }
+        static FB() { Engine.OnReset += () => IsLoggedIn = false; }
 
         public static void Init() { }
 
         public static void LogInWithPublishPermissions(IEnumerable<string> permissions, Action<ILoginResult> callback)
         {
-            IsLoggedIn = !TestFail;
+            IsLoggedIn = true;
             if (callback != null) callback(new LoginResult());
         }
     }

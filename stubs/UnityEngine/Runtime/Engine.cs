@@ -258,7 +258,7 @@ namespace UnityEngine
         }
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            var g = new GameObject(src.name) { tag = src.tag, layer = src.layer, active = parent != null && src.active };
+            var g = new GameObject(src.name) { tag = src.tag, active = parent != null && src.active };
             g.transform.up = parent; parent?.children.Add(g.transform);
             g.transform.localPosition = src.transform.localPosition; g.transform.localScale = src.transform.localScale; g.transform.localEulerAngles = src.transform.localEulerAngles;
             map[src] = g; map[src.transform] = g.transform;

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float smoothDeltaTime => Engine.FrameTime;
         public static float time => (float)Engine.time;
         public static float realtimeSinceStartup => (float)Engine.time;
-        public static int frameCount => Engine.FrameCount;
     }
 
     public static class Debug
@@ -34,7 +33,7 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public class AsyncOperation : YieldInstruction { public bool isDone => true; public float progress => 1; }
+    public class AsyncOperation : YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
@@ -55,7 +54,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; } = "";
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -64,5 +62,5 @@ namespace UnityEngine
     public sealed class ExecuteInEditMode : Attribute { }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Field)] public abstract class PropertyAttribute : Attribute { }
-    public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) => this.header = header; }
+    public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
 }

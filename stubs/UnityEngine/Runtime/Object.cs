@@ -37,7 +37,6 @@ namespace UnityEngine
         internal List<Component> comps = new List<Component>();
         internal bool active = true, keep, asset;
         public string tag = "Untagged";
-        public int layer;
         public Transform transform { get; }
         public GameObject gameObject => this;
         public GameObject() : this("New Game Object") { }
@@ -69,9 +68,7 @@ namespace UnityEngine
         public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
         public Component GetComponent(string type) => comps.FirstOrDefault(c => c.GetType().Name == type);
-        public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.comps).OfType<T>().FirstOrDefault();
-        public Component GetComponentInChildren(Type type) => Tree(false).SelectMany(g => g.comps).FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.comps).OfType<T>().ToArray();
         internal IEnumerable<GameObject> Tree(bool all)
         {
@@ -83,13 +80,6 @@ namespace UnityEngine
         public void SendMessage(string methodName) => Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => Engine.Send(this, methodName, null, false, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.Send(this, methodName, value, true, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (var g in Tree(true).ToArray()) any |= Engine.Send(g, methodName, value, value != null, SendMessageOptions.DontRequireReceiver);
-            if (!any && options == SendMessageOptions.RequireReceiver) Engine.Error(name + ".BroadcastMessage", "BroadcastMessage " + methodName + " has no receiver!");
-        }
 
         public static GameObject Find(string name)
         {
@@ -112,16 +102,9 @@ namespace UnityEngine
         public override string name { get => go?.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public Component GetComponent(string type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -159,8 +142,6 @@ namespace UnityEngine
             Engine.Error(GetType().Name + ".StartCoroutine", "Coroutine '" + methodName + "' couldn't be started!");
             return null;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) => Engine.coroutines.ForEach(c => { if (c.owner == this && c.stack.Count > 0 && c.stack.Last() == routine) c.done = true; });
         public void StopAllCoroutines() => Engine.coroutines.ForEach(c => { if (c.owner == this) c.done = true; });
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 p) => Div(Sub(p, position), lossyScale);
 
         public Transform parent { get => up; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == up) return;
@@ -48,8 +47,6 @@ namespace UnityEngine
             if (was.Count > 0 && !now) Engine.Deactivate(was); else if (was.Count == 0 && now) Engine.Activate(go);
         }
         public Transform root => up == null ? this : up.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public Transform Find(string n)
         {
             Transform t = this;

@@ -16,7 +16,7 @@ namespace UnityEngine
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
@@ -64,6 +64,5 @@ namespace UnityEngine
         public byte[] bytes { get { Wait(); return body; } }
         public string text => Encoding.UTF8.GetString(bytes);
         public void LoadImageIntoTexture(Texture2D tex) { }
-        public void Dispose() { }
     }
 }

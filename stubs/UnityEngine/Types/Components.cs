@@ -97,9 +97,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float startSize { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Renderer : Component { }
@@ -112,13 +111,11 @@ namespace UnityEngine
     // No simulation: AddForce adds force * deltaTime to the velocity of a non-kinematic body (mass 1).
     public class Rigidbody : Component
     {
-        bool sleeping;
         public bool isKinematic { get; set; }
         public Vector3 velocity { get; set; }
         public void AddForce(Vector3 force) { if (!isKinematic) velocity += force * Time.deltaTime; }
-        public void Sleep() => sleeping = true;
-        public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
+        public void Sleep() { }
+        public void WakeUp() { }
     }
 
     public class Collider : Component
@@ -128,9 +125,7 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            if (!enabled || !gameObject.activeInHierarchy || !Hit(ray, out var d) || d > maxDistance) return false;
-            hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this };
-            return true;
+            return enabled && gameObject.activeInHierarchy && Hit(ray, out var d) && d <= maxDistance;
         }
     }
 
@@ -199,8 +194,7 @@ namespace UnityEngine
     public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
     public class Material : Object
     {
-        public Shader shader;
-        public Material(Shader shader) => this.shader = shader;
+        public Material(Shader shader) { }
     }
 
     public class GUIElement : Behaviour { }

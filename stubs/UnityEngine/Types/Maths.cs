@@ -50,9 +50,7 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion identity => new Quaternion();
     }
 
     public struct Color
@@ -87,15 +85,9 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
-    public struct RaycastHit
-    {
-        public Vector3 point;
-        public float distance;
-        public Collider collider;
-    }
+    public struct RaycastHit { }
 
     public static class Mathf
     {
