@@ -1,4 +1,5 @@
-// Stand-in for the content of the game's scenes and prefabs (not rebuilt): only the components a blank object cannot serve.
+// Stand-in for the content of the game's scenes and prefabs (not rebuilt): only what a blank object cannot serve (components,
+// clips and their events, serialized values, panel depths, objects saved hidden, the names of sound clips).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +8,8 @@ namespace UnityEngine
     {
         // (scene name or Resources path, "*" at the end = any path so starting; "Script.field", "" = the root object itself;
         //  one part per array element: components joined by '+', "Name*5" = five such elements, "9" = nine blank elements;
-        //  on the root or an element, "m_field=value" = a serialized value the prefab holds)
+        //  on the root or an element, "m_field=value" = a serialized value the prefab holds, "name=" / "active=" its name and saved state;
+        //  for a field of an asset type (AudioClip), one name per asset)
         internal static readonly List<(string path, string field, string[] parts)> Table = new List<(string, string, string[])>
         {
             ("GameLobby", "UIPanelLobby.m_panel", new[] { "UIPanelWeapon", "UIPanelRune", "UIPanelSkill", "UIPanelRelic", "UIPanelShop", "UIPanelMain", "UIPanelMission", "UIPanelBook" }),
