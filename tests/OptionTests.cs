@@ -15,7 +15,8 @@ public class OptionTests : GameTest
 
     static void Tap(object panel, string button, int frames = 1) { Assert.True(Click(Field<GameObject>(panel, button), frames)); }
     static bool Off(UIPanelOption option, string marker) { return Field<GameObject>(option, marker).activeSelf; }
-    static float[] Volumes(string pool) { return Field<List<AudioSource>>(AudioManager.Instance, pool).Select(s => s.volume).Distinct().ToArray(); }
+    static List<AudioSource> Sources(string pool) { return Field<List<AudioSource>>(AudioManager.Instance, pool); }
+    static float[] Volumes(string pool) { return Sources(pool).Select(s => s.volume).Distinct().ToArray(); }
     static UIPanelMessagebox Box { get { return GameLobby.Instance.GetPanel<UIPanelMessagebox>("PanelMessagebox", false); } }
     static string BoxText { get { return GameLobby.Instance.isPanelEnable("PanelMessagebox") ? Field<UILabel>(Box, "m_strContent").text : null; } }
     static void Until(Func<bool> done) { for (int i = 0; i < 300 && !done(); i++) Frames(); Assert.True(done(), BoxText); }
@@ -41,11 +42,11 @@ public class OptionTests : GameTest
         Assert.Equal(40, Application.targetFrameRate);
         Assert.False(Off(option, "m_offBGM") || Off(option, "m_offEffectSnd") || Off(option, "m_offAlarm"));
         Assert.True(Off(option, "m_offBattery"));
-        AudioSource music = Field<List<AudioSource>>(AudioManager.Instance, "m_vBgaAudioSource").Single(s => s.isPlaying);
+        AudioSource music = Sources("m_vBgaAudioSource").Single(s => s.isPlaying);
         Assert.Equal(("bgm_lobby", 1f), (music.clip.name, music.volume));
 
         Tap(option, "m_btnBGM");
-        Assert.Contains(Field<List<AudioSource>>(AudioManager.Instance, "m_vEffectAudioSources"), s => s.isPlaying && s.clip.name == "button02" && s.volume == 1f);
+        Assert.Contains(Sources("m_vEffectAudioSources"), s => s.isPlaying && s.clip.name == "button02" && s.volume == 1f);
         Tap(option, "m_btnEffectSnd");
         Tap(option, "m_btnAlarm");
         Tap(option, "m_btnBattery");

@@ -104,12 +104,17 @@ namespace UnityEngine
                 var p = f == null ? t.GetProperty(kv[0], all) : null;
                 var ft = f?.FieldType ?? p?.PropertyType;
                 if (ft == null) continue;
-                var n = ft == typeof(Vector3) ? kv[1].Split(',').Select(x => Convert.ToSingle(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray() : null;
-                var v = n != null ? new Vector3(n[0], n[1], n[2]) : ft == typeof(GameObject) ? b.made.First(m => m.GetType().Name == kv[1]).gameObject
+                var v = ft == typeof(Vector3) ? Vector(kv[1]) : ft == typeof(GameObject) ? b.made.First(m => m.GetType().Name == kv[1]).gameObject
                     : Convert.ChangeType(kv[1], ft, System.Globalization.CultureInfo.InvariantCulture);
                 if (f != null) f.SetValue(c, v); else p.SetValue(c, v);
                 return;
             }
+        }
+
+        static object Vector(string xyz)
+        {
+            var n = xyz.Split(',').Select(x => Convert.ToSingle(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            return new Vector3(n[0], n[1], n[2]);
         }
 
         static Component Add(Build b, GameObject go, Type t, int depth = 0)

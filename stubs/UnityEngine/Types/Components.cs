@@ -72,7 +72,8 @@ namespace UnityEngine
         }
         void Load()
         {
-            foreach (var p in (animationClips ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries).Select(c => c.Split(':')))
+            if (animationClips == null) return;
+            foreach (var p in animationClips.Split(';').Select(c => c.Split(':')))
             {
                 var c = clips[p[0]] = new AnimationClip { name = p[0], length = Number(p[1]) };
                 if (p.Length > 3) c.events.Add((Number(p[2]), p[3], p.Length > 4 ? p[4] : ""));
