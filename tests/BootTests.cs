@@ -142,6 +142,52 @@ public class BootTests : GameTest
     }
 
     [Fact]
+    public void J04_Stage50BonusGivesOneAutoAttackItemOnce()
+    {
+        Returning();
+        PlayerPrefs.SetInt("BonusAutoItem", 1);
+        UIPanelLobby lobby = EnterLobby().panelLobby;
+        UIPanelMessagebox box = Find<UIPanelMessagebox>();
+        Assert.Equal("Stage 50 cleared! Here is an auto attack item.", Text(box, "m_strContent"));
+        Assert.True(Field<GameObject>(lobby, "m_obShopNotic").activeSelf);
+        Assert.True(Click(Field<GameObject>(box, "m_btnCenterOK")));
+        Define.Instance.read_information();
+        Assert.Equal(1, Define._paidBufCount.At(2));
+        EnterLobby();
+        Assert.Null(Find<UIPanelMessagebox>());
+        Assert.Equal(1, Define._paidBufCount.At(2));
+        NoScriptExceptions();
+    }
+
+    [Fact]
+    public void J04_RatePromptWaitsForTheBonusThenPaysFiftyGemsOnce()
+    {
+        Returning();
+        PlayerPrefs.SetInt("BonusAutoItem", 1);
+        PlayerPrefs.SetInt("ReviewLobby", 1);
+        EnterLobby();
+        Assert.True(Click(Field<GameObject>(Find<UIPanelMessagebox>(), "m_btnCenterOK")));
+        Assert.True(PlayerPrefs.HasKey("ReviewLobby"));
+
+        LoadScene("GameLobby", 0.1f);
+        Assert.Null(Find<UIPanelMessagebox>());
+        Seconds(0.2f);
+        UIPanelMessagebox box = Find<UIPanelMessagebox>();
+        Assert.Equal("Rate the game and get 50 gems!", Text(box, "m_strContent"));
+        Assert.True(Click(Field<GameObject>(box, "m_btnOK")));
+        Assert.StartsWith("market://details?id=", Application.LastURL);
+        Assert.Equal("50", Text(GameLobby.Instance.panelLobby, "m_strGem"));
+        Define.Instance.read_information();
+        Assert.Equal((50, 100), (Define._gemCount.Int, Define._isReview));
+
+        PlayerPrefs.SetInt("ReviewLobby", 1);
+        EnterLobby();
+        Assert.False(Find<UIPanelMessagebox>() != null || PlayerPrefs.HasKey("ReviewLobby"));
+        Assert.Single(Application.OpenedURLs);
+        NoScriptExceptions();
+    }
+
+    [Fact]
     public void J05_TabsOpenTheirPanelsBackKeyClosesTheTopAndExitQuits()
     {
         Returning();

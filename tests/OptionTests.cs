@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameDefine;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +81,19 @@ public class OptionTests : GameTest
         Tap(option, "m_btnBugReport");
         Assert.EndsWith("&body=Stub%20Model_stub-device_local-player%0A%0A%0A", Application.LastURL);
         Assert.Equal(2, Application.OpenedURLs.Count);
+        NoScriptExceptions();
+    }
+
+    [Fact]
+    public void J07_AchievementsButtonSignsInThenShowsTheAchievements()
+    {
+        UIPanelOption option = OpenOption();
+        Assert.False(PlayGameServices.isSignedIn());
+        Tap(option, "m_btnBugAchievement", 2);
+        Assert.Equal(new[] { "achievements" }, PlayGameServices.Shown);
+        Assert.Equal(2, PlayerPrefs.GetInt("LoginGameCenter"));
+        Tap(option, "m_btnBugAchievement");
+        Assert.Equal(new[] { "achievements", "achievements" }, PlayGameServices.Shown);
         NoScriptExceptions();
     }
 
