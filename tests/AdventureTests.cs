@@ -13,7 +13,6 @@ public class AdventureTests : GameTest
         foreach (string key in new[] { "Bi", "Ck", "Cl", "Cm" }) Define.Instance.save_information(key);
     }
 
-
     // The main tab's Adventure button: the sign-in prompt, its OK, then the button again.
     static UIPanelMain SignInAndTapAdventure()
     {

@@ -18,7 +18,6 @@ public class FieldTests : GameTest
         return Find<UIPanelField>();
     }
 
-
     [Fact]
     public void J09_CollectMaterialsAndSpeedTheRefill()
     {
