@@ -1,4 +1,7 @@
+using System;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using GameDefine;
 using StaticData;
 using UnityEngine;
@@ -6,6 +9,9 @@ using Xunit;
 
 public class DataTests : GameTest
 {
+    readonly CultureInfo m_culture = CultureInfo.CurrentCulture;
+    public override void Dispose() { CultureInfo.CurrentCulture = m_culture; }
+
     [Fact]
     public void Tables_LoadThroughTheGamesOwnClasses()
     {
@@ -44,9 +50,11 @@ public class DataTests : GameTest
         SkillTable.Instance.SetLv(1, 3);
         Assert.Equal("1300", CommonDefine.GetLastAuraBladePoint(1000).ToString());
 
-        // Stage enemy HP and coin: row 0 at stage 1, the boss at 100 on the row before, big-number rows from 2300, clamped past the last row.
+        // Stage enemy HP and coin: row 0 at stage 1, the boss at 100 on the row before, big-number rows from 2300,
+        // the boss at 5000 on the last row (which doubles both) as stage 4999 is.
         StageInfoTable stage = StageInfoTable.Instance;
-        Assert.Equal("20 10 10910 5781610 25045010", string.Join(" ", stage.GetEnemyHP(1), stage.GetEnemyCoin(1), stage.GetEnemyHP(100), stage.GetEnemyHP(2400), stage.GetEnemyHP(5000)));
+        Assert.Equal("20 10 10910 5781610 50070004 50090020 20016", string.Join(" ", stage.GetEnemyHP(1), stage.GetEnemyCoin(1), stage.GetEnemyHP(100),
+            stage.GetEnemyHP(2400), stage.GetEnemyHP(4999), stage.GetEnemyHP(5000), stage.GetEnemyCoin(5000)));
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 100, 101, 102, 103, 104 }, EnemyInfoTable.Instance.GetInfo.Keys.OrderBy(k => k));
 
         // Mission 3 counted three times (its Count): state GetReward in the high half, the count in the low half, saved.
@@ -55,5 +63,12 @@ public class DataTests : GameTest
         DefineTests.Relaunch();
         Assert.Equal((1 << 16 | 3, iMission.eState.GetReward, 3), (Define._mission.At(3), missions[3].GetState(), missions[3].GetCount()));
         Assert.Equal((1 << 16 | 1, true), (Define._mission.At(7), Define._missionTime.At(7) != 0));
+
+        // A device whose locale writes decimals with a comma reads the tables' dotted decimals as they are:
+        // coin x1.5 on stage row 22, boss HP x2.5.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        foreach (Type table in new[] { typeof(StageInfoTable), typeof(EnemyInfoTable) })
+            table.GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Assert.Equal(("6762", 2.5), (StageInfoTable.Instance.GetEnemyCoin(2250).ToString(), EnemyInfoTable.Instance.GetInfo[100].HPQuality));
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using GameDefine;
 using Prime31;
 using UnityEngine;
@@ -21,6 +23,20 @@ public class OptionTests : GameTest
     static UIPanelMessagebox Box { get { return GameLobby.Instance.GetPanel<UIPanelMessagebox>("PanelMessagebox", false); } }
     static string BoxText { get { return GameLobby.Instance.isPanelEnable("PanelMessagebox") ? Field<UILabel>(Box, "m_strContent").text : null; } }
     static void Until(Func<bool> done) { for (int i = 0; i < 300 && !done(); i++) Frames(); Assert.True(done(), BoxText); }
+
+    // A server on a free loopback port that answers its first request with an empty 200 reply.
+    static string EmptyReplyServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        string host = probe.LocalEndpoint.ToString();
+        probe.Stop();
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://" + host + "/");
+        listener.Start();
+        listener.GetContextAsync().ContinueWith(t => { t.Result.Response.Close(); listener.Close(); });
+        return host;
+    }
 
     public override void Dispose() { Environment.SetEnvironmentVariable("PLAY_GAMES_PLAYER_ID", null); }
 
@@ -104,7 +120,17 @@ public class OptionTests : GameTest
         Define._gemCount.Int = 77;
         Define._coin = new BigInteger("123456789");
         Define.Instance.save_information();
-        CloudSave(OpenOption());
+        UIPanelOption option = OpenOption();
+
+        // An empty reply from the server fails the save, and the next save still goes out.
+        Environment.SetEnvironmentVariable("GAME_SERVER", EmptyReplyServer());
+        Tap(option, "m_btnDataSave", 2);
+        Tap(Box, "m_btnOK");
+        Until(() => BoxText == "Saving failed.");
+        Assert.False(GameLobby.Instance.isPanelEnable("PanelLoading"));
+        Tap(Box, "m_btnCenterOK");
+        StartServer();
+        CloudSave(option);
         Assert.Contains("savegamedata", server.Requests);
         string data = Field<Dictionary<string, string>>(server, "m_gameData")["local-player"];
         var saved = System.Text.Json.JsonDocument.Parse(Define.GetUnCompressed(data)).RootElement;

@@ -317,10 +317,10 @@ public class Server
             if (is_www_success)
             {
                 Dictionary<string, object> packet = Json.Deserialize(response_data) as Dictionary<string, object>;
-                if (packet.ContainsKey(NetCommon.PacketKey.Result))
+                if (packet != null && packet.ContainsKey(NetCommon.PacketKey.Result))
                 {
-                    // When the result field is absent the code stays 0. Only 1 counts as success,
-                    // so a result of 3 calls back with (false, 3, data).
+                    // When the reply is no JSON object or has no result field, the code stays 0. Only 1
+                    // counts as success, so a result of 3 calls back with (false, 3, data).
                     errorCode = Convert.ToInt32(packet[NetCommon.PacketKey.Result]);
                 }
             }
@@ -386,10 +386,10 @@ public class Server
 
         if (www.error == null)
         {
-            Dictionary<string, object> packet = (Dictionary<string, object>)Json.Deserialize(www.text);
+            Dictionary<string, object> packet = Json.Deserialize(www.text) as Dictionary<string, object>;
 
             // true : 서버 응답
-            string result = Convert.ToString(packet["Result"]);
+            string result = packet == null ? null : Convert.ToString(packet["Result"]);
             callback(result == "True" ? true : false, 0, www.text);
         }
         else

@@ -62,19 +62,19 @@ namespace StaticData
 								if(reader.Read()!=false) obj.ID					= Convert.ToInt32(reader.Value);
 								break;
 							case "x3" : 
-								if(reader.Read()!=false) obj.x3					= Convert.ToDouble(reader.Value);
+								if(reader.Read()!=false) obj.x3					= Convert.ToDouble(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
 								break;
 							case "x2" : 
-								if(reader.Read()!=false) obj.x2					= Convert.ToDouble(reader.Value);
+								if(reader.Read()!=false) obj.x2					= Convert.ToDouble(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
 								break;
 							case "x1" : 
-								if(reader.Read()!=false) obj.x1					= Convert.ToDouble(reader.Value);
+								if(reader.Read()!=false) obj.x1					= Convert.ToDouble(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
 								break;
 							case "d" : 
-								if(reader.Read()!=false) obj.d					= Convert.ToDouble(reader.Value);
+								if(reader.Read()!=false) obj.d					= Convert.ToDouble(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
 								break;
 							case "Correction" : 
-								if(reader.Read()!=false) obj.Correction			= Convert.ToDouble(reader.Value);
+								if(reader.Read()!=false) obj.Correction			= Convert.ToDouble(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
 								break;
 							}
 						}

@@ -18,7 +18,7 @@ namespace StaticData
 			{
 				double[] darr = new double[sz.Length];
 				for (int j = 0; j < sz.Length; j++)
-					darr [j] = double.Parse (sz [j]);
+					darr [j] = double.Parse (sz [j], System.Globalization.CultureInfo.InvariantCulture);
 
 				return darr;
 			}

@@ -85,10 +85,10 @@ namespace StaticData
                                 if (reader.Read()) tempData.HPPoint = new BigInteger(reader.Value);
                                 break;
                             case "HPQuality":
-                                if (reader.Read()) tempData.HPQuality = double.Parse(reader.Value);
+                                if (reader.Read()) tempData.HPQuality = double.Parse(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case "DEFQuality":
-                                if (reader.Read()) tempData.DEFQuality = double.Parse(reader.Value);
+                                if (reader.Read()) tempData.DEFQuality = double.Parse(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                         }
                     }

@@ -122,9 +122,9 @@ namespace StaticData
         {
             bool bBoss = (x % 100) == 0;
             int idx = (int)(x / 100);
-            if (idx >= GetInfo.Count) idx = GetInfo.Count - 1;
             if (bBoss)
                 idx -= 1;
+            if (idx >= GetInfo.Count) idx = GetInfo.Count - 1;
             iStageInfo temp = GetInfo[idx];
 
             if (temp.bTotalHP != null)
@@ -145,9 +145,9 @@ namespace StaticData
         {
             bool bBoss = (x % 100) == 0;
             int idx = (int)(x / 100);
-            if (idx >= GetInfo.Count) idx = GetInfo.Count - 1;
             if (bBoss)
                 idx -= 1;
+            if (idx >= GetInfo.Count) idx = GetInfo.Count - 1;
             iStageInfo temp = GetInfo[idx];
 
             if (temp.bTotalCoin != null)
