@@ -122,13 +122,16 @@ public class OptionTests : GameTest
         Define.Instance.save_information();
         UIPanelOption option = OpenOption();
 
-        // An empty reply from the server fails the save, and the next save still goes out.
-        Environment.SetEnvironmentVariable("GAME_SERVER", EmptyReplyServer());
-        Tap(option, "m_btnDataSave", 2);
-        Tap(Box, "m_btnOK");
-        Until(() => BoxText == "Saving failed.");
-        Assert.False(GameLobby.Instance.isPanelEnable("PanelLoading"));
-        Tap(Box, "m_btnCenterOK");
+        // With the server out of reach, or an empty reply from it, the save fails, and the next save still goes out.
+        foreach (string host in new[] { null, EmptyReplyServer() })
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER", host);
+            Tap(option, "m_btnDataSave", 2);
+            Tap(Box, "m_btnOK");
+            Until(() => BoxText == "Saving failed.");
+            Assert.False(GameLobby.Instance.isPanelEnable("PanelLoading"));
+            Tap(Box, "m_btnCenterOK");
+        }
         StartServer();
         CloudSave(option);
         Assert.Contains("savegamedata", server.Requests);

@@ -3,8 +3,8 @@
  * parameter dictionary, and Request queues it. ExecuteRequest starts the next queued request only
  * when none is active. SendRequest serialises the parameters to JSON, encrypts them and posts them
  * through WWWManager as the MSG form field. CallbackLoadComplete decrypts the reply, and
- * CheckErrorPopup may abort everything on a transport failure. Otherwise Response passes the
- * result code to the requester and starts the next request. Relative paths are joined to the base
+ * CheckErrorPopup may abort everything on a transport failure, and the active requester is told it
+ * failed. Otherwise Response passes the result code to the requester and starts the next request. Relative paths are joined to the base
  * address, DEFAULT_SERVER unless SetBaseUrl changes it.
  */
 using System;
@@ -271,10 +271,12 @@ public class Server
             string response_data = null;
 
             // With failure and null data, CheckErrorPopup always returns true. A timeout therefore
-            // stops all loads and clears the queue without calling the requester's callback.
+            // stops all loads and clears the queue; only the active requester is called back, with a failure.
             if (CheckErrorPopup(isSuccess, response_data))
             {
                 mActivatedRequestInfo = null;
+                if (mActivatedRequestInfoBackup.responseCallback != null)
+                    mActivatedRequestInfoBackup.responseCallback(false, 0, response_data);
                 return;
             }
         }
@@ -299,6 +301,8 @@ public class Server
         if (CheckErrorPopup(isSuccess, response_data))
         {
             mActivatedRequestInfo = null;
+            if (mActivatedRequestInfoBackup.responseCallback != null)
+                mActivatedRequestInfoBackup.responseCallback(false, 0, response_data);
             return;
         }
 
