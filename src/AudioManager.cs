@@ -7,6 +7,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 public class AudioManager : MonoBehaviour
 {
@@ -276,12 +277,14 @@ public class AudioManager : MonoBehaviour
             return;
         }
         
-        AudioSource audioSource = FindAudioSource(clip);
-        // The found source may hold the clip but already be finished, so only a playing one is
-        // stopped.
-        if (audioSource && audioSource.isPlaying)
+        // Every source holding the clip is checked, as one may hold it but already be finished; the
+        // playing ones are stopped.
+        foreach (AudioSource audioSource in m_vBgaAudioSource.Concat(m_vEffectAudioSources))
         {
-            audioSource.Stop();
+            if (audioSource.clip == clip && audioSource.isPlaying)
+            {
+                audioSource.Stop();
+            }
         }
     }
     
@@ -295,14 +298,16 @@ public class AudioManager : MonoBehaviour
     
     public bool IsPlaying(AudioClip clip)
     {
-        AudioSource audioSource = FindAudioSource(clip);
-        // Only the first source holding the clip is checked, so a second copy still playing
-        // elsewhere is not seen.
-        if ((audioSource == null) || (!audioSource.isPlaying))
+        // Every source holding the clip is checked, so a copy still playing is seen even when an
+        // earlier source holding the clip has finished.
+        foreach (AudioSource audioSource in m_vBgaAudioSource.Concat(m_vEffectAudioSources))
         {
-            return false;
+            if (audioSource.clip == clip && audioSource.isPlaying)
+            {
+                return true;
+            }
         }
-        return true;
+        return false;
     }
     public bool IsEffect
     {
