@@ -44,9 +44,7 @@ public class LevelLoadFade : MonoBehaviour
 		go.GetComponent<GUITexture>().texture = fadeTexture;
 
 		LevelLoadFade load = (LevelLoadFade)go.GetComponent("LevelLoadFade");
-		load.DoFade(level, fadeLength, false);
-
-		StartCoroutine(DoFade(level, fadeLength, false));
+		load.StartCoroutine(load.DoFade(level, fadeLength, false));
 	}
 
 	public void FadeAndLoadLevel(int level, Color color, float fadeLength)
@@ -63,9 +61,7 @@ public class LevelLoadFade : MonoBehaviour
 		DontDestroyOnLoad (fadeTexture);
 
 		LevelLoadFade load = (LevelLoadFade)go.GetComponent("LevelLoadFade");
-		load.DoFade(level, fadeLength, true);
-		
-		StartCoroutine(DoFade(level, fadeLength, true));
+		load.StartCoroutine(load.DoFade(level, fadeLength, true));
 	}
 	
 	IEnumerator DoFade(int level, float fadeLength, bool destroyTexture)
