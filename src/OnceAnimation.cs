@@ -74,6 +74,7 @@ public class OnceAnimation : MonoBehaviour
 	void OnEnable()
 	{
 		onEndAnimation = null;
+		m_alphaBlendFactor = 0;
 		
 		if(m_renderer != null)
 			m_renderer.color = Color.white;
@@ -224,12 +225,12 @@ public class OnceAnimation : MonoBehaviour
 		var particles = gameObject.GetComponentsInChildren<ParticleSystem>();
 		foreach( var particle in particles )
 		{
-			particle.startSize = initialSizes[initialParticleSizeIndex++] * gameObject.transform.localScale.magnitude;
+			particle.startSize = initialSizes[initialParticleSizeIndex++] * gameObject.transform.localScale.x;
 			var psRenderer = particle.GetComponent<ParticleSystemRenderer>();
 			if( psRenderer )
 			{
-				psRenderer.lengthScale = initialSizes[initialParticleSizeIndex++] * gameObject.transform.localScale.magnitude;
-				psRenderer.velocityScale = initialSizes[initialParticleSizeIndex++] * gameObject.transform.localScale.magnitude;
+				psRenderer.lengthScale = initialSizes[initialParticleSizeIndex++] * gameObject.transform.localScale.x;
+				psRenderer.velocityScale = initialSizes[initialParticleSizeIndex++] * gameObject.transform.localScale.x;
 			}
 		}
 	}
