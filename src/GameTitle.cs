@@ -24,6 +24,7 @@ public class GameTitle : GameBasic
 
 	void Awake()
 	{
+		m_instance = this;
 	}
 
 	void Start()

@@ -13,7 +13,7 @@ public class ToggleButton : MonoBehaviour
 
     }
 
-    void OnEanble()
+    void OnEnable()
     {
         Initialize();
     }
