@@ -60,6 +60,8 @@ public class UIPanelAdventureGameOver : UIPanelBasic {
             UIPanelAdventureStart._Ranking.Int = (int)score.rank;
 
         m_strRanking.text = UIPanelAdventureStart._Ranking.Int.ToString();
+        if( UIPanelAdventureStart._Ranking.Int >= int.MaxValue)
+            m_strRanking.text = "????";
     }
     public void Show() {
         //Game Over 누를때 서버에 요청해서 업데이트 하도록 한다.

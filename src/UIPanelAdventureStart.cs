@@ -85,6 +85,8 @@ public class UIPanelAdventureStart : UIPanelBasic {
             Define._adventureBestScore.Int = (int)score.value;
 
         m_strRanking.text = _Ranking.Int.ToString();
+        if( _Ranking.Int >= int.MaxValue)
+            m_strRanking.text = "????";
         m_strBestScore.text = Define._adventureBestScore.Int.ToString() + "m";
 
 

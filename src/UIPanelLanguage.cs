@@ -27,7 +27,8 @@ public class UIPanelLanguage : UIPanelBasic {
 	}
 	
 	void OnEnable () {
-		SetCheckObject (GameDefine.Define._language);
+		m_select = GameDefine.Define._language;
+		SetCheckObject (m_select);
 	}
 
 	void OnDisable()
