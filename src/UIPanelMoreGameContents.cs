@@ -42,6 +42,7 @@ public class UIPanelMoreGameContents : MonoBehaviour
 		{					
 			WWW www = new WWW(url);
 			yield return www;
+			if (!string.IsNullOrEmpty(www.error)) yield break;
 			www.LoadImageIntoTexture((Texture2D)m_tex.mainTexture);
             GameDefine.Define.Instance.SaveImageToLocal(url, (Texture2D)m_tex.mainTexture);
             yield break;

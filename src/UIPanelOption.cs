@@ -180,13 +180,13 @@ public class UIPanelOption : UIPanelBasic
 
 	void onMessageboxDataSave()
 	{
-        GameLobby.Instance.ShowLoadingBar(true);
         string strGameData = onDataSaveToServe();
         if (strGameData.Length > 1)
         {
             string strCompressed = Define.GetCompressed(strGameData);
             if (strCompressed != null && strCompressed.Length > 10)
             {
+                GameLobby.Instance.ShowLoadingBar(true);
                 Server.Instance.ReqSaveGameData("BladeCrafter", Define.Instance.GetGameCenterIdnr(), strCompressed, SaveGameDataCallback);
             }
         }

@@ -83,7 +83,7 @@ public class UIPanelResult : UIPanelBasic
 		if(!NativeBinding.AppInstalled("com.elmeren.bloodygirl")) { arrRecommendGame.Add(2); }
 		
 		var lastShowTime = System.DateTime.Now.Subtract(System.DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("Zc", "0"))));
-		m_btnAD.SetActive( lastShowTime.Hours >= 6 && arrRecommendGame.Count > 0 && Random.Range(0, 100) < 50 );
+		m_btnAD.SetActive( lastShowTime.TotalHours >= 6 && arrRecommendGame.Count > 0 && Random.Range(0, 100) < 50 );
 		if(m_btnAD.activeSelf)
 		{
 			PlayerPrefs.SetString("Zc", System.DateTime.Now.ToBinary().ToString());

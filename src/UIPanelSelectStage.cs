@@ -153,8 +153,8 @@ public class UIPanelSelectStage : UIPanelBasic
                 if (lastStage >= m_arrStage[i]) 
                 {
                     _LastSelectIndex = i;
+                    find = m_arrStage[i];
                 }
-                find = m_arrStage[i];
             }
         }
         else
