@@ -61,7 +61,7 @@ public class UIPanelShopContent : MonoBehaviour
             {
                 UpdateVideoRemainTime();
             }
-            else if (m_index == 4 || m_index == 5)
+            else if (m_index >= 3 && m_index <= 5)
             {
                 UpdateBuffRemainTime();
             }
@@ -224,6 +224,8 @@ public class UIPanelShopContent : MonoBehaviour
     private void UpdateBuffRemainTime()
     {
         StaticData.iShop data = StaticData.ShopTable.Instance.GetInfo[m_index];
+        if (m_btnUseItem.activeSelf)
+            SetButtonEnable();
         if (GameDefine.Define._gemCount.Int >= (int)data.Cost / 100)
         {
             if (m_index == 3 && GameDefine.Define._paidBufLastTime.At(2) == 0)
@@ -252,6 +254,7 @@ public class UIPanelShopContent : MonoBehaviour
         GameLobby.Instance.play_wave("drop_stone");
         GoogleAnalytics.SendEvent("FreeVideo", "Stone");
         GameLobby.Instance.ShowLoadingBar(false);
+        AudioManager.Instance.ResumeBGA();
         GameDefine.Define.Instance.SetButtonEnable(m_btnFreeVideo, false);
         m_strRemainVideoTime.text = "10:00";
 
@@ -269,6 +272,7 @@ public class UIPanelShopContent : MonoBehaviour
         GameLobby.Instance.play_wave("movecoin");
         GoogleAnalytics.SendEvent("FreeVideo", "Gold");
         GameLobby.Instance.ShowLoadingBar(false);
+        AudioManager.Instance.ResumeBGA();
         GameDefine.Define.Instance.SetButtonEnable(m_btnFreeVideo, false);
         m_strRemainVideoTime.text = "10:00";
 
