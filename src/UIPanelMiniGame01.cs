@@ -132,7 +132,7 @@ public class UIPanelMiniGame01 : UIPanelBasic
             }
         }
         
-        if (InputHelper.IsPressed)
+        if (InputHelper.IsPressed && m_isGameEnd == false)
         {
             UpdateTouch();
         }

@@ -160,6 +160,19 @@ public class MiniGameTests : GameTest
     }
 
     [Fact]
+    public void J33_ATapInTheFrameTheTimeRunsOutDoesNotPayASecondTime()
+    {
+        UIPanelMiniGame01 game = StartGame<UIPanelMiniGame01>(1);
+        while (Field<float>(game, "m_timerGame") > Time.deltaTime) Frames();
+        Touch(Engine.Components<GClientMiniGame>().First(m => m.gameObject.activeInHierarchy && m.Idnr == 1));
+        Seconds(1.1f);
+        Define.Instance.read_information();
+        Assert.Equal(1, Define._runePieceCount.Int);
+        Assert.Single(Prime31.PlayGameServices.SubmittedScores);
+        NoScriptExceptions();
+    }
+
+    [Fact]
     public void CardMatchingIgnoresTheBackKeyAndEndsWhenTheTimeRunsOut()
     {
         UIPanelMiniGame00 game = StartGame<UIPanelMiniGame00>(0);
