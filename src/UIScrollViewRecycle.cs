@@ -219,6 +219,8 @@ public class UIScrollViewRecycle : MonoBehaviour
 					data.gameObject.SetActive(true);
 					UnityEngine.Object.DestroyImmediate(data.gameObject);
 				}
+				foreach(var content in m_scrollcells)
+					Destroy(content.gameObject);
 			
 				m_queuecells		= null;
 				m_scrollcells		= null;
@@ -241,6 +243,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 
 		if(isRecycling == false || m_scrollcells == null)
 		{
+			RemoveAllObject();
 			m_queuecells	= new Queue<UIScrollViewRecycleCell>();
 			m_scrollcells	= new List<UIScrollViewRecycleContent>();
 
@@ -360,6 +363,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 		m_scrollbar.value					= 0f;
 		m_totalContentsCount				= contentsNum;
 		
+		RemoveAllObject();
 		m_queuecells	= new Queue<UIScrollViewRecycleCell>();
 		m_scrollcells	= new List<UIScrollViewRecycleContent>();
 		
@@ -460,7 +464,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 		//보여질 갯수만큼 호출
 		for(int i = 0; i < m_showCustomCell; i++)
 		{
-			if(i < m_scrollcells.Count)
+			if(i < m_scrollcells.Count && m_scrollcells[i].cell == null)
 			{
 				get_cellqueue(m_scrollcells[i]);
 			}
