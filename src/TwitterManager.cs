@@ -45,7 +45,7 @@ public class TwitterManager : MonoBehaviour
 
     IEnumerator onTwitterSendUpdate(string username, string password, string message)
     {
-        string twitterURL = "https://" + username + ":" + password + "@twitter.com/statuses/update.json";
+        string twitterURL = "https://" + System.Uri.EscapeDataString(username) + ":" + System.Uri.EscapeDataString(password) + "@twitter.com/statuses/update.json";
         WWWForm twitterForm = new WWWForm();
 
         twitterForm.AddField("status", message);
@@ -55,6 +55,11 @@ public class TwitterManager : MonoBehaviour
 
         if (WWWpost.error != null)
         {
+            GameObject ob = GameObject.FindWithTag("GameState");
+            if (ob != null && ob.GetComponent<GameBasic>() != null)
+            {
+                ob.GetComponent<GameBasic>().ShowNoticMessagebox(Localization.Get("FailedShareSNS"));
+            }
         }
     }
 }

@@ -80,7 +80,7 @@ public class SystemTests : GameTest
     }
 
     [Fact]
-    public void J62_TwitterPostIsBuiltWithTheCredentialsAndItsErrorIsIgnored()
+    public void J62_TwitterPostIsBuiltWithTheEscapedCredentialsAndItsErrorIsShown()
     {
         TwitterManager.Instance.TwitterSend("alice", "s3cret", "Hello");
         var coroutines = (IList)typeof(Engine).GetField("coroutines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -91,6 +91,13 @@ public class SystemTests : GameTest
         Assert.Empty(coroutines);
         LoadScene("GameLobby");
         Assert.Same(TwitterManager.Instance, FindAny<TwitterManager>());
+        // A password with reserved characters stays in the credentials, and the failed post is told to the player.
+        TwitterManager.Instance.TwitterSend("alice", "p@ss/w:rd", "Hello");
+        post = Field<WWW>(coroutines.Cast<object>().Single(c => Field<object>(c, "owner") == TwitterManager.Instance), "wait");
+        Assert.Equal("https://alice:p%40ss%2Fw%3Ard@twitter.com/statuses/update.json", post.url);
+        Assert.Null(BoxText);
+        Frames(2);
+        Assert.Equal("Sharing failed.", BoxText);
         NoScriptExceptions();
     }
 
