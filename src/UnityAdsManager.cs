@@ -141,7 +141,7 @@ public class UnityAdsManager : MonoBehaviour
             if (m_startTime > 0)
             {
                 System.TimeSpan dt = GameDefine.Define.Instance.DeltaTime(m_startTime, System.DateTime.Now.ToBinary());
-                if (dt.Seconds >= 10) // 10초 넘게 걸리면 타임아웃 처리
+                if (dt.TotalSeconds >= 10) // 10초 넘게 걸리면 타임아웃 처리
                 {
                     // Clearing the start time before reporting makes the timeout fire only once,
                     // not again on every later check.
@@ -393,6 +393,9 @@ public class UnityAdsManager : MonoBehaviour
                     }
                 }
             });
+            // Unity Ads has no start event: a ready ad plays as Show is called and a show that cannot
+            // play reports Failed through resultCallback, so the timeout stops here.
+            m_startTime = 0;
 
             return true;
         }
