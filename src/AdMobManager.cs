@@ -51,8 +51,10 @@ public class AdMobManager : MonoBehaviour {
         {
             if (m_bannerView == null || !m_interstitial.IsLoaded())
             {
+                if (m_interstitial != null) m_interstitial.Destroy();
                 m_interstitial = new InterstitialAd(m_strAndroidFullPageID);
 
+                if (m_bannerView != null) m_bannerView.Destroy();
                 m_bannerView = new BannerView(m_strAndroidBannerID, AdSize.Banner, AdPosition.Top);
 
                 AdRequest request = new AdRequest.Builder().Build();

@@ -11,6 +11,7 @@ public class NativeBinding : MonoBehaviour
         }
 
         unityActivity.Call("CopyUID", strId);
+        unityActivity.Dispose();
     }
 
     static public void ExecuteExternalApp(string strPackageName)
@@ -22,6 +23,7 @@ public class NativeBinding : MonoBehaviour
         }
 
         unityActivity.Call("ExecuteInstalledApp", strPackageName);
+        unityActivity.Dispose();
     }
 
     static public bool AppInstalled(string strPackageName)
@@ -33,6 +35,7 @@ public class NativeBinding : MonoBehaviour
         }
 
         bool result = unityActivity.Call<bool>("IsAppInstalled", strPackageName);
+        unityActivity.Dispose();
         return result;
     }
 

@@ -28,6 +28,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) { Visible = true; }
         public void Show() { Visible = true; }
         public void Hide() { Visible = false; }
+        public void Destroy() { Visible = false; }
     }
 
     public class InterstitialAd
