@@ -93,7 +93,7 @@ public class SystemTests : GameTest
         Assert.Same(TwitterManager.Instance, FindAny<TwitterManager>());
         // A password with reserved characters stays in the credentials, and the failed post is told to the player.
         TwitterManager.Instance.TwitterSend("alice", "p@ss/w:rd", "Hello");
-        post = Field<WWW>(coroutines.Cast<object>().Single(c => Field<object>(c, "owner") == TwitterManager.Instance), "wait");
+        post = Field<WWW>(coroutines.Cast<object>().Single(c => Field<MonoBehaviour>(c, "owner") == TwitterManager.Instance), "wait");
         Assert.Equal("https://alice:p%40ss%2Fw%3Ard@twitter.com/statuses/update.json", post.url);
         Assert.Null(BoxText);
         Frames(2);
