@@ -56,9 +56,10 @@ public class TwitterManager : MonoBehaviour
         if (WWWpost.error != null)
         {
             GameObject ob = GameObject.FindWithTag("GameState");
-            if (ob != null && ob.GetComponent<GameBasic>() != null)
+            GameBasic gs = ob != null ? ob.GetComponent<GameBasic>() : null;
+            if (gs != null)
             {
-                ob.GetComponent<GameBasic>().ShowNoticMessagebox(Localization.Get("FailedShareSNS"));
+                gs.ShowNoticMessagebox(Localization.Get("FailedShareSNS"));
             }
         }
     }

@@ -4,8 +4,8 @@
  * when none is active. SendRequest serialises the parameters to JSON, encrypts them and posts them
  * through WWWManager as the MSG form field. CallbackLoadComplete decrypts the reply, and
  * CheckErrorPopup may abort everything on a transport failure, and the active requester is told it
- * failed. Otherwise Response passes the result code to the requester and starts the next request. Relative paths are joined to the base
- * address, DEFAULT_SERVER unless SetBaseUrl changes it.
+ * failed. Otherwise Response passes the result code to the requester and starts the next request.
+ * Relative paths are joined to the base address, DEFAULT_SERVER unless SetBaseUrl changes it.
  */
 using System;
 using System.Collections;
@@ -271,7 +271,8 @@ public class Server
             string response_data = null;
 
             // With failure and null data, CheckErrorPopup always returns true. A timeout therefore
-            // stops all loads and clears the queue; only the active requester is called back, with a failure.
+            // stops all loads and clears the queue; only the active requester is called back, with a
+            // failure.
             if (CheckErrorPopup(isSuccess, response_data))
             {
                 mActivatedRequestInfo = null;
