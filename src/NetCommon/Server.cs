@@ -165,7 +165,7 @@ public class Server
         queueRequestInfos.Clear();
     }
 
-    public void SetDisconnetCallback(VoidDelegate callback_prev, VoidDelegate callback)
+    public void SetDisconnectCallback(VoidDelegate callback_prev, VoidDelegate callback)
     {
         mCallbackDisconnect = callback;
         mCallbackPrevDisconnect = callback_prev;
