@@ -287,7 +287,7 @@ public class UIPanelLobby : UIPanelBasic {
             ui.Show ();
         } else if (go == m_btnRanking) {
 			if (GameDefine.Define.Instance.isSignedGameCenter ()) {
-				GameDefine.Define.Instance.ShowLeadboard ();
+				GameDefine.Define.Instance.ShowLeaderboard ();
 			} else {
 				GameDefine.Define.Instance.LoginGameCenter (true);
 			}
