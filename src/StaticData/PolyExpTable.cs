@@ -23,7 +23,7 @@ namespace StaticData
 			if(m_arrInfo.Count>0)
 				return;
 
-			TextAsset text = (TextAsset)Resources.Load<TextAsset>(strPath);
+			TextAsset text = Resources.Load<TextAsset>(strPath);
 			
 			if(text != null){
 				

@@ -176,13 +176,13 @@ namespace StaticData
                                 break;
 
                             case "Point":
-                                if (reader.Read()) tempData.Point.SetAt((int)lv - 1, int.Parse(reader.Value));
+                                if (reader.Read()) tempData.Point.SetAt(lv - 1, int.Parse(reader.Value));
                                 break;
                             case "Cost":
-                                if (reader.Read()) tempData.Cost[(int)lv - 1] = new BigInteger(reader.Value);
+                                if (reader.Read()) tempData.Cost[lv - 1] = new BigInteger(reader.Value);
                                 break;
                             case "ManaPoint":
-                                if (reader.Read()) tempData.ManaPoint.SetAt((int)lv - 1, int.Parse(reader.Value));
+                                if (reader.Read()) tempData.ManaPoint.SetAt(lv - 1, int.Parse(reader.Value));
                                 break;
 
                         }
