@@ -76,9 +76,7 @@ public class AntiHackLongArray
         }
 
         // Produces a JSON number list such as [12,0,5].
-        string strJsonArray = MiniJSON.Json.Serialize(vJsonArray.ToArray());
-
-        return strJsonArray;
+        return MiniJSON.Json.Serialize(vJsonArray.ToArray());
 
 
 

@@ -56,9 +56,7 @@ public class LongArray
             sendList.Add(At(i));
         }
 
-        string strResult = Json.Serialize(sendList.ToArray());
-
-        return strResult;
+        return Json.Serialize(sendList.ToArray());
     }
 
     public void SetArray(string strJsonArray)

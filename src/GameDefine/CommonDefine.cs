@@ -220,9 +220,7 @@ public class CommonDefine
 	return (int) : 최대 수리 횟수<br> */
 	public static int GetLastMaxRepairCount()
 	{
-		int basicAnswer = 3;	//기본 3회 가능
-		
-		return basicAnswer;
+		return 3;	//기본 3회 가능
 	}
 	#endregion
 	#region 공격력

@@ -56,8 +56,7 @@ namespace StaticData
 
 		public long GetDefPoint(int lv)
 		{
-			long ret = DefPoint.At(lv);
-			return ret;
+			return DefPoint.At(lv);
 		}
 
 		// 강화에 필요한 코인수
@@ -142,8 +141,7 @@ namespace StaticData
 
 		static public int GetIdnr(int index)
 		{
-			int ret = (int)((ulong)(Define._weapon.At(index) & unchecked((long)0xFF00000000000000)) >> 56);
-			return ret;
+			return (int)((ulong)(Define._weapon.At(index) & unchecked((long)0xFF00000000000000)) >> 56);
 		}
 
 		static public void SetIdnr(int index, long idnr)
@@ -155,8 +153,7 @@ namespace StaticData
 
 		static public int GetLv(int index)
 		{
-			int ret = (int)((Define._weapon.At(index) & 0x00FF000000000000) >> 48);
-			return ret;
+			return (int)((Define._weapon.At(index) & 0x00FF000000000000) >> 48);
 		}
 
 		public static void SetLv(int index, long lv)
@@ -168,8 +165,7 @@ namespace StaticData
 
 		public static int GetMagicTypeA(int index)
 		{
-			int ret = (int)((Define._weapon.At(index) & 0x0000FF0000000000) >> 40);
-			return ret;
+			return (int)((Define._weapon.At(index) & 0x0000FF0000000000) >> 40);
 		}
 
 		public static void SetMagicTypeA(int index, long magic)
@@ -181,8 +177,7 @@ namespace StaticData
 
 		public static int GetMagicPointA(int index)
 		{
-			int ret = (int)((Define._weapon.At(index) & 0x000000FF00000000) >> 32);
-			return ret;
+			return (int)((Define._weapon.At(index) & 0x000000FF00000000) >> 32);
 		}
 
 		public static void SetMagicPointA(int index, long magic)
@@ -194,8 +189,7 @@ namespace StaticData
 
 		public static int GetMagicTypeB(int index)
 		{
-			int ret = (int)((Define._weapon.At(index) & 0x00000000FF000000) >> 24);
-			return ret;
+			return (int)((Define._weapon.At(index) & 0x00000000FF000000) >> 24);
 		}
 
 		public static void SetMagicTypeB(int index, long magic)
@@ -207,8 +201,7 @@ namespace StaticData
 		
 		public static int GetMagicPointB(int index)
 		{
-			int ret = (int)((Define._weapon.At(index) & 0x0000000000FF0000) >> 16);
-			return ret;
+			return (int)((Define._weapon.At(index) & 0x0000000000FF0000) >> 16);
 		}
 		
 		public static void SetMagicPointB(int index, long magic)
@@ -220,8 +213,7 @@ namespace StaticData
 
 		public static int GetMagicStamina(int index)
 		{
-			int ret = (int)((Define._weapon.At(index) & 0x000000000000FF00) >> 8);
-			return ret;
+			return (int)((Define._weapon.At(index) & 0x000000000000FF00) >> 8);
 		}
 
 		public static void SetMagicStamina(int index, long stamina)
@@ -233,8 +225,7 @@ namespace StaticData
 
 		public static int GetReinforceFailCount(int index)
 		{
-			int ret = (int)(Define._weapon.At(index) & 0x00000000000000FF);
-			return ret;
+			return (int)(Define._weapon.At(index) & 0x00000000000000FF);
 		}
 
 		public static void SetReinforceFailCount(int index, long point)
