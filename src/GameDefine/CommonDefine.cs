@@ -52,12 +52,12 @@ public class CommonDefine
 
         //---------------------------------------------------
         //검마법 효과 적용
-        if (magType1 == 5)
+        if (magType1 == (int)StaticData.iWeapon.eMagic.EnemyCoin)
 		{
 			// The else-if gives slot 1 priority over slot 2.
 			answer += magPoint1;
 		}
-		else if (magType2 == 5)
+		else if (magType2 == (int)StaticData.iWeapon.eMagic.EnemyCoin)
 		{
 			answer += magPoint2;
 		}
@@ -246,12 +246,12 @@ public class CommonDefine
 		
 		//---------------------------------------------------
 		//검마법 효과 적용
-		if (magType1 == 1)
+		if (magType1 == (int)StaticData.iWeapon.eMagic.AttPoint)
 		{
 			// Slot 1 wins when both slots carry type 1.
 			basicAnswer += magPoint1;
 		}
-		else if (magType2 == 1)
+		else if (magType2 == (int)StaticData.iWeapon.eMagic.AttPoint)
 		{
 			basicAnswer += magPoint2;
 		}
@@ -311,11 +311,11 @@ public class CommonDefine
 
 		//-------------------------------------------------------------------
 		//검마법 효과 적용
-		if (magType1 == 2)
+		if (magType1 == (int)StaticData.iWeapon.eMagic.Critical)
 		{
 			basicAnswer += magPoint1;
 		}
-		else if (magType2 == 2)
+		else if (magType2 == (int)StaticData.iWeapon.eMagic.Critical)
 		{
 			basicAnswer += magPoint2;
 		}
@@ -377,12 +377,12 @@ public class CommonDefine
 
 		//-------------------------------------------------------------------
 		//검마법 효과 적용
-		if (magType1 == 3)
+		if (magType1 == (int)StaticData.iWeapon.eMagic.CriticalDmg)
 		{
 			// Magic type 3 in slot 1 takes priority over slot 2.
 			basicAnswer += magPoint1;
 		}
-		else if (magType2 == 3)
+		else if (magType2 == (int)StaticData.iWeapon.eMagic.CriticalDmg)
 		{
 			basicAnswer += magPoint2;
 		}
@@ -406,11 +406,11 @@ public class CommonDefine
 		
 		//-------------------------------------------------------------------
 		//검마법 효과 적용
-		if (magType1 == 4)
+		if (magType1 == (int)StaticData.iWeapon.eMagic.Speed)
 		{
 			basicAnswer += magPoint1;
 		}
-		else if (magType2 == 4)
+		else if (magType2 == (int)StaticData.iWeapon.eMagic.Speed)
 		{
 			basicAnswer += magPoint2;
 		}
