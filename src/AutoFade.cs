@@ -57,7 +57,7 @@ public class AutoFade : MonoBehaviour {
 		var shader = Shader.Find ("Plane/No zTest"); //Plane/No zTest 쉐이더를 찾음
 		m_Material = new Material (shader);
 		
-		m_texLoading = (Texture2D)Resources.Load("Data/tLoading", typeof(Texture2D)) as Texture2D;
+		m_texLoading = (Texture2D)Resources.Load("Data/tLoading", typeof(Texture2D));
 	}
 
 	public static void DrawQuad( Color aColor, float aAlpha) //페이드 알파값 세팅

@@ -67,7 +67,7 @@ public class GameLogo : GameBasic
         int dayCount = Define.Instance.GetDayCount(System.DateTime.Now, dtTmpConnected);
         if (dayCount > 0)
         {
-            Define._minigameCount.Initialize((int) 0);
+            Define._minigameCount.Initialize(0);
             Define.Instance.save_information("Ci", false);
         }
 

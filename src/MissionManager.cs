@@ -49,7 +49,7 @@ public class MissionManager
                 db.SetCount(0);
                 db.SetState(StaticData.iMission.eState.Going);
 				
-                GameDefine.Define._missionTime.SetAt((int)db.ID, 0);	
+                GameDefine.Define._missionTime.SetAt(db.ID, 0);	
                 GameDefine.Define.Instance.save_information("By",false);	
             }						
         }
