@@ -168,9 +168,7 @@ public class GClient : MonoBehaviour {
     }
 
     public virtual Vector3 GetCenter() {
-        Vector3 v = transform.localPosition;
-
-        return v;
+        return transform.localPosition;
     }
 
     public virtual void SetDepth( int depth ) {

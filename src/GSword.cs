@@ -119,8 +119,7 @@ public class GSword : GClient
 	/// <returns></returns>
 	public override Vector3 GetCenter()
 	{
-		Vector3 center = transform.localPosition + (m_velocity * 30.0f);
-		return center;
+		return transform.localPosition + (m_velocity * 30.0f);
 	}
 
 
@@ -133,9 +132,7 @@ public class GSword : GClient
 	{
 		RaycastHit hit;
 
-		bool intersect = m_collider.Raycast(ray, out hit, Mathf.Infinity);
-
-		return intersect;
+		return m_collider.Raycast(ray, out hit, Mathf.Infinity);
 	}
 
 
