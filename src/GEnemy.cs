@@ -43,7 +43,7 @@ public class GEnemy : GClient {
         m_obShadow.depth = m_render.depth+1;
 
         m_changeanim = m_currentanim = string.Empty;
-        m_anim.Play(GetAnimActionNam("_idle") );
+        m_anim.Play(GetAnimActionName("_idle") );
     }
 
     public bool IntersectOnRay( Ray ray ) {
@@ -54,7 +54,7 @@ public class GEnemy : GClient {
     public int GetLv() {
         return m_Lv;
     }
-    public string GetAnimActionNam(string actionName) {
+    public string GetAnimActionName(string actionName) {
         return string.Format("M{0:00}{1}", Idnr, actionName);
     }
     public void Initialize( int idx, int idnr, Vector3 pos, int defP ) {
@@ -148,7 +148,7 @@ public class GEnemy : GClient {
                 m_timerMove = Random.Range( 1.5f, 2.0f );
                 m_state = eState.Move;
 
-                SetAnim( GetAnimActionNam( "_move" ) );
+                SetAnim( GetAnimActionName( "_move" ) );
 
                 m_velocity.x = Random.Range( -1.0f, 1.0f );
                 m_velocity.y = Random.Range( -1.0f, 1.0f );
@@ -189,7 +189,7 @@ public class GEnemy : GClient {
                 if( m_timerMove <= 0.0f ) {
                     m_state = eState.Idle;
 
-                    SetAnim( GetAnimActionNam( "_idle" ) );
+                    SetAnim( GetAnimActionName( "_idle" ) );
                 }
             }
             break;

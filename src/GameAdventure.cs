@@ -136,7 +136,7 @@ public class GameAdventure : GameBasic
 	/// <summary>
 	/// 게임을 초기화한다.
 	/// </summary>
-	public void GameInitailize()
+	public void GameInitialize()
 	{
 		isGameRunning = false;
 		m_layerindex[0] = 0;

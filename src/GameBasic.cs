@@ -54,16 +54,16 @@ public abstract class GameBasic : MonoBehaviour
 		}
 	}
 	
-	protected IEnumerator InvokePlayWaveForSceond(string strName, float fTime)
+	protected IEnumerator InvokePlayWaveForSecond(string strName, float fTime)
 	{
 		yield return new WaitForSeconds(fTime);
 		
 		play_wave(strName);
 	}
 	
-	public virtual void PlayWaveForSceond(string strName, float fTime)
+	public virtual void PlayWaveForSecond(string strName, float fTime)
 	{
-		StartCoroutine( InvokePlayWaveForSceond(strName, fTime) );
+		StartCoroutine( InvokePlayWaveForSecond(strName, fTime) );
 	}
 	
 	public virtual AudioClip play_wave(string strName, float volume=1)

@@ -56,7 +56,7 @@ public class UIPanelAdventure : UIPanelBasic
 	}
 
 	private void Initialize(){
-		GameAdventure.Instance.GameInitailize();
+		GameAdventure.Instance.GameInitialize();
 		m_obStart.SetActive(true);
 		m_btnGameStart.SetActive(true);
 		// The ready object is taken from the pool only once and reused on later Initialize calls.
