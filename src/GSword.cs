@@ -64,7 +64,7 @@ public class GSword : GClient
 	AntiHackIntArray m_magPoint = new AntiHackIntArray(2);      // 마법 보너스 포인트
 
 	Vector3 m_velocityDest = Vector3.zero;						// 요..
-	Vector3 m_velocityOrin = Vector3.zero;						// 요..
+	Vector3 m_velocityOrigin = Vector3.zero;						// 요..
 	Dictionary<int, int> m_targets = new Dictionary<int, int>();	// 타겟
 
 	public eState GetState { get { return m_state; } }			// 상태를 얻는다.
@@ -389,7 +389,7 @@ public class GSword : GClient
 						m_timerChange = 0.0f;
 					}
 
-					m_velocity = Vector3.Lerp(m_velocityOrin, m_velocityDest, 1.0f - m_timerChange);
+					m_velocity = Vector3.Lerp(m_velocityOrigin, m_velocityDest, 1.0f - m_timerChange);
 				}
 
 				int speed = 430;
@@ -660,7 +660,7 @@ public class GSword : GClient
 		m_forcedChangeDist = 0.0f;
 		m_timerChange = 1.0f;
 		m_velocityDest = m_velocity;
-		m_velocityOrin = prevMove;
+		m_velocityOrigin = prevMove;
 		m_velocity = prevMove;
 	}
 
