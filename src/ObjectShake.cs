@@ -113,8 +113,8 @@ public class ObjectShake : MonoBehaviour
         while (_iShakeNumber > 0)
         {
             float _fTimer = (_fRealtimeSinceStartup - _fHitTime) * m_fSpeed;
-            float _fPosX = _vOriginPosition.y + Mathf.Sin(_fTimer) * _fDistance;
-            _vLocalPosition.y = _fPosX;
+            float _fPosY = _vOriginPosition.y + Mathf.Sin(_fTimer) * _fDistance;
+            _vLocalPosition.y = _fPosY;
 
             m_ShakeObject.transform.localPosition = _vLocalPosition;
             if (_fTimer > Mathf.PI * 2.0f)
