@@ -69,7 +69,7 @@ public class OnceAnimation : MonoBehaviour
 
 
 	// Use case : on Enable
-	// Condition : object.SetActve(true)
+	// Condition : object.SetActive(true)
 
 	void OnEnable()
 	{
@@ -83,7 +83,7 @@ public class OnceAnimation : MonoBehaviour
 
 
 	// Use case : on Disable
-	// Condition : object.SetActve(false)
+	// Condition : object.SetActive(false)
 
 	void OnDisable()
 	{
