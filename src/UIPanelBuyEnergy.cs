@@ -41,8 +41,7 @@ public class UIPanelBuyEnergy : UIPanelBasic {
 			point = 600;
 		}
 
-		int cost = (point / 2) + (extra / 10);
-		return cost;
+		return (point / 2) + (extra / 10);
 	}
 
 	void onClickClose(GameObject go) {
