@@ -98,7 +98,6 @@ public class UIPanelMiniGame01 : UIPanelBasic
         float dt = Time.deltaTime;
         if (m_timerGame > 0f)
         {
-            float prev = m_timerGame;
             m_timerGame -= dt;
             if (m_timerGame <= 0f)
             {
