@@ -143,16 +143,16 @@ public class UIPanelCompose : UIPanelBasic {
 	public	void SetComposeList() {
 		List<int> collist = new List<int>();
 		// Candidates share the source's idnr and have level 9 or higher, and the source itself is
-		// skipped. The local named lv holds each slot's idnr.
+		// skipped. The local named slotIdnr holds each slot's idnr.
 		long idnr = StaticData.iWeapon.GetIdnr(m_source);
 
 		for( int i=0; i<Define._weaponCount.Int; i++) {
 			if( i == m_source)
 				continue;
 
-			long lv = StaticData.iWeapon.GetIdnr(i);
+			long slotIdnr = StaticData.iWeapon.GetIdnr(i);
 
-			if( lv == idnr && StaticData.iWeapon.GetLv(i) >= 9)
+			if( slotIdnr == idnr && StaticData.iWeapon.GetLv(i) >= 9)
 				collist.Add(i);
 		}
 
