@@ -83,7 +83,7 @@ public class UIPanelMain : MonoBehaviour {
 		int maxAttProb = CommonDefine.GetLastAttProb(0, 0, 0, 0) + 100;
 		int maxCriProb = CommonDefine.GetLastCriticalProb(null, 0, 0, 0, 0);
 		int maxCriDamage = CommonDefine.GetLastCriticalDamagePoint(null, 0, 0, 0, 0);
-		int currTDown = (int)CommonDefine.GetEnemyCoinPersent(0, 0, 0, 0);
+		int enemyCoinPersent = (int)CommonDefine.GetEnemyCoinPersent(0, 0, 0, 0);
 		int maxEnergy = CommonDefine.GetLastMaxEnergyPoint();
 		int maxMoveSpeed	= CommonDefine.GetLastSwordMoveSpeed(0, 0, 0, 0);
 		int discountReinforce = CommonDefine.GetLastDiscountReinforceCost();
@@ -94,7 +94,7 @@ public class UIPanelMain : MonoBehaviour {
 		m_strPoint[1].text = Localization.Get ("CriPoint", maxCriProb)+"%";
 		m_strPoint[2].text = Localization.Get ("CriDmgPoint", maxCriDamage)+"%";
 		m_strPoint[3].text = Localization.Get ("MoveSpeed", maxMoveSpeed) + "%";
-		m_strPoint[4].text = Localization.Get ("GoldPoint", currTDown)+"%";
+		m_strPoint[4].text = Localization.Get ("GoldPoint", enemyCoinPersent)+"%";
 		m_strPoint[5].text = Localization.Get ("EnergyPoint", Define._energyPoint.Int + "/" +maxEnergy);
 		m_strPoint[6].text = Localization.Get ("ReinforceCost", discountReinforce)+"%";
 		m_strPoint[7].text = Localization.Get ("ManaPoint", maxMana);
