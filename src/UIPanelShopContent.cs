@@ -208,10 +208,10 @@ public class UIPanelShopContent : MonoBehaviour
         if (remainTime > 0)
         {
             int minute = (int)remainTime / 60;
-            int sconds = remainTime - (minute * 60);
+            int seconds = remainTime - (minute * 60);
             if (minute <= 0) minute = 0;
-            if (sconds <= 0) sconds = 0;
-            m_strRemainVideoTime.text = string.Format("{0:00}:{1:00}", minute, sconds);
+            if (seconds <= 0) seconds = 0;
+            m_strRemainVideoTime.text = string.Format("{0:00}:{1:00}", minute, seconds);
         }
         else
         {

@@ -379,7 +379,7 @@ public class UIPanelTutorial : UIPanelBasic
                     UIPanelWeapon panel = GameLobby.Instance.panelLobby.GetTabPanel(0).GetComponent<UIPanelWeapon>();
                     m_step = 11;
                     m_obMsgBox.SetActive(false);
-                    EnableFinger(11, panel.GetConetnt(0).btnProduction);
+                    EnableFinger(11, panel.GetContent(0).btnProduction);
                 }
                 break;
             case 11:

@@ -116,7 +116,7 @@ public class UIPanelWeapon : MonoBehaviour
         Show();
     }
 
-    public UIPanelWeaponContent GetConetnt(int ix)
+    public UIPanelWeaponContent GetContent(int ix)
     {
         return m_arrContent[ix].GetComponent<UIPanelWeaponContent>();
     }

@@ -80,7 +80,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 		get{ return m_draggablepanel;}
 	}
 	
-	public int totolCellCount		{	get { return m_scrollcells.Count; } }
+	public int totalCellCount		{	get { return m_scrollcells.Count; } }
 	
 	void OnApplicationQuit() 
 	{

@@ -45,7 +45,7 @@ public class SystemTests : GameTest
         Assert.Equal(15, SavedStep());
         Finger(Field<GameObject>(field, "m_btnExit"));
         Finger(lobby.GetTabMenu(0));
-        Finger(lobby.GetTabPanel(0).GetComponent<UIPanelWeapon>().GetConetnt(0).btnProduction);
+        Finger(lobby.GetTabPanel(0).GetComponent<UIPanelWeapon>().GetContent(0).btnProduction);
         Seconds(3.5f);
         Assert.Equal(1, StaticData.iWeapon.GetIdnr(0));
         Assert.Equal("Well done! Go back to the lobby.", TutorialText);

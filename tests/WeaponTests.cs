@@ -21,7 +21,7 @@ public class WeaponTests : GameTest
     }
 
     static long W(int idnr, int lv) { return (long)idnr << 56 | (long)lv << 48; }
-    static bool Press(UIPanelWeapon tab, int row, string button, int frames = 1) { return Click(Field<GameObject>(tab.GetConetnt(row), button), frames); }
+    static bool Press(UIPanelWeapon tab, int row, string button, int frames = 1) { return Click(Field<GameObject>(tab.GetContent(row), button), frames); }
     static string Name(int idnr, int lv) { return Localization.Get("WeaponName" + idnr.ToString("D2")) + (lv > 0 ? " +" + lv : ""); }
     static string Message() { return Text(Find<UIPanelMessagebox>(), "m_strContent"); }
 
@@ -39,10 +39,10 @@ public class WeaponTests : GameTest
     public void J13_ReinforceInBothModes()
     {
         UIPanelWeapon tab = Open(3000, 3, W(1, 0), W(2, 3), W(3, 8));
-        Assert.Equal("50", Text(tab.GetConetnt(0), "m_strCoin"));
+        Assert.Equal("50", Text(tab.GetContent(0), "m_strCoin"));
         Press(tab, 0, "m_btnReinforce");
         Assert.InRange(iWeapon.GetLv(0), 1, 2);
-        Assert.Equal(Name(1, iWeapon.GetLv(0)), Text(tab.GetConetnt(0), "m_strName"));
+        Assert.Equal(Name(1, iWeapon.GetLv(0)), Text(tab.GetContent(0), "m_strName"));
         Random.InitState(1);
         Press(tab, 2, "m_btnReinforce");
         Assert.Equal(8, iWeapon.GetLv(2));
@@ -52,10 +52,10 @@ public class WeaponTests : GameTest
         Seconds(1);
         Assert.False(failed.activeSelf);
         Click(Field<GameObject>(tab, "m_btnPerfect"));
-        Assert.Equal("2.7A", Text(tab.GetConetnt(1), "m_strCoin"));
+        Assert.Equal("2.7A", Text(tab.GetContent(1), "m_strCoin"));
         Press(tab, 1, "m_btnReinforce");
         Assert.Equal(9, iWeapon.GetLv(1));
-        Assert.True(Field<GameObject>(tab.GetConetnt(1), "m_btnEvolution").activeSelf);
+        Assert.True(Field<GameObject>(tab.GetContent(1), "m_btnEvolution").activeSelf);
         Assert.False(Press(tab, 0, "m_btnReinforce"));
         Frames(2);
         Assert.Equal("0", Text(GameLobby.Instance.panelLobby, "m_strCoin"));
@@ -79,8 +79,8 @@ public class WeaponTests : GameTest
         Assert.NotEqual(a, b);
         Assert.InRange(iWeapon.GetMagicPointA(0), 1, 100);
         Assert.Equal(100, iWeapon.GetMagicStamina(0));
-        Assert.Equal("weapon_00_01", Field<UISprite>(tab.GetConetnt(0), "m_portrait").spriteName);
-        Assert.Equal(iWeapon.GetMagicDesc(0, 1), Text(tab.GetConetnt(0), "m_strMagPoint2"));
+        Assert.Equal("weapon_00_01", Field<UISprite>(tab.GetContent(0), "m_portrait").spriteName);
+        Assert.Equal(iWeapon.GetMagicDesc(0, 1), Text(tab.GetContent(0), "m_strMagPoint2"));
         Assert.False(Press(tab, 1, "m_btnAddMagic"));
         Assert.Equal(0, iWeapon.GetMagicTypeA(1));
         Define.Instance.read_information();
@@ -94,7 +94,7 @@ public class WeaponTests : GameTest
     {
         Define._materialCount.SetAt(0, 2);
         UIPanelWeapon tab = Open(0, 4, W(1, 0) | 1L << 40);
-        Assert.Equal(Color.white, Field<UILabel>(tab.GetConetnt(1), "m_strName").color); // an empty slot's name: not slot 0's magic colour
+        Assert.Equal(Color.white, Field<UILabel>(tab.GetContent(1), "m_strName").color); // an empty slot's name: not slot 0's magic colour
         UIPanelMakingDone done = Make(tab, 1, "m_btnProduction");
         Assert.Equal(Name(1, 0), Text(done, "m_strName"));
         Assert.False(Field<GameObject>(done, "m_shareBoard").activeSelf);
@@ -150,10 +150,10 @@ public class WeaponTests : GameTest
     public void J19_BuyWeaponSlots()
     {
         UIPanelWeapon tab = Open(1250, 1, W(1, 0));
-        Assert.Equal("200", Text(tab.GetConetnt(1), "m_strCostAddWeapon"));
+        Assert.Equal("200", Text(tab.GetContent(1), "m_strCostAddWeapon"));
         Assert.True(Press(tab, 1, "m_btnAddWeapon"));
-        Assert.True(Field<GameObject>(tab.GetConetnt(1), "m_btnProduction").activeSelf);
-        Assert.Equal("1.0A", Text(tab.GetConetnt(2), "m_strCostAddWeapon"));
+        Assert.True(Field<GameObject>(tab.GetContent(1), "m_btnProduction").activeSelf);
+        Assert.Equal("1.0A", Text(tab.GetContent(2), "m_strCostAddWeapon"));
         Assert.True(Press(tab, 2, "m_btnAddWeapon"));
         Assert.False(Press(tab, 3, "m_btnAddWeapon", 2));
         Assert.Equal("1/3", Text(GameLobby.Instance.panelLobby, "m_strWeaponNum"));
