@@ -36,7 +36,7 @@ public class UIPanelPlay : UIPanelBasic
 	private void Awake()
 	{
 		GameDefine.Define.Instance.AddClickEventListener(m_btnExit, onClickButton);
-		GameDefine.Define.Instance.AddClickEventListener(m_animFlyWord.gameObject, onClickFlyWorld);
+		GameDefine.Define.Instance.AddClickEventListener(m_animFlyWord.gameObject, onClickFlyWord);
 	}	
 	//-------------------------------------------------------------------------------
 	private void	Start()
@@ -274,7 +274,7 @@ public class UIPanelPlay : UIPanelBasic
 		}
 	}
 	//-------------------------------------------------------------------------------
-	void onClickFlyWorld(GameObject go)
+	void onClickFlyWord(GameObject go)
 	{
 		if(m_animFlyWord.IsPlaying("FlyWordMission01")) { return; }
 

@@ -375,12 +375,12 @@ public class UIPanelWeaponContent : MonoBehaviour
 		this.m_strMagPoint2.text = StaticData.iWeapon.GetMagicDesc(index, 1);
 		if (lv < 9)
 		{
-			GameDefine.BigInteger rhs = (UIPanelWeapon._reinforceTypeSelect != 0) ? weapon.GetAttPoint(lv + 1) : weapon.GetAttPoint(9);
-			GameDefine.BigInteger rhs2 = (UIPanelWeapon._reinforceTypeSelect != 0) ? weapon.GetDefPoint(lv + 1) : weapon.GetDefPoint(9);
+			GameDefine.BigInteger nextAttPoint = (UIPanelWeapon._reinforceTypeSelect != 0) ? weapon.GetAttPoint(lv + 1) : weapon.GetAttPoint(9);
+			GameDefine.BigInteger nextDefPoint = (UIPanelWeapon._reinforceTypeSelect != 0) ? weapon.GetDefPoint(lv + 1) : weapon.GetDefPoint(9);
 			UILabel attLabel = this.m_strAttPoint;
-			attLabel.text = attLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(rhs);
+			attLabel.text = attLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(nextAttPoint);
 			UILabel defLabel = this.m_strDefPoint;
-			defLabel.text = defLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(rhs2);
+			defLabel.text = defLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(nextDefPoint);
 		}
 		else if (num < StaticData.WeaponTable.Instance.GetInfo.Count)
 		{
