@@ -44,7 +44,7 @@ public class UIPanelMoreGame : UIPanelBasic
                 
         for (int i = 1; i < GameLogo._arrGameMoreInfos.Count; ++i)
         {
-            GameObject go = Instantiate(m_contents.gameObject) as GameObject;
+            GameObject go = Instantiate(m_contents.gameObject);
             go.name = i.ToString("D2");
             go.transform.parent = m_grid.transform;
             go.transform.localPosition = Vector3.zero;

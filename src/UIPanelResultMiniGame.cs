@@ -40,7 +40,7 @@ public class UIPanelResultMiniGame : UIPanelBasic
 		
 		GameDefine.Define._gemCount.Int += cnt;
 		GameDefine.Define.Instance.save_information("Bd", false);
-		Prime31.PlayGameServices.submitScore("LEADERBOARD_ID_MINIGAME0", (long)time, string.Empty);
+		Prime31.PlayGameServices.submitScore("LEADERBOARD_ID_MINIGAME0", time, string.Empty);
 		UIPanelLobby._UpdateLabel = true;
 
 		OnIn();

@@ -207,7 +207,7 @@ public class UIPanelShopContent : MonoBehaviour
         int remainTime = (int)(10*60*1.0 - span.TotalSeconds);
         if (remainTime > 0)
         {
-            int minute = (int)remainTime / 60;
+            int minute = remainTime / 60;
             int seconds = remainTime - (minute * 60);
             if (minute <= 0) minute = 0;
             if (seconds <= 0) seconds = 0;

@@ -26,7 +26,7 @@ public class UIPanelSkill : MonoBehaviour
         {
             for (int i = 0; i < StaticData.SkillTable.Instance.GetInfo.Count; ++i)
             {
-                GameObject go = (i == 0 ? m_obContent : GameObject.Instantiate(m_obContent)) as GameObject;
+                GameObject go = i == 0 ? m_obContent : GameObject.Instantiate(m_obContent);
                 go.name = i.ToString("D2");
                 go.transform.parent = m_obContent.transform.parent;
                 go.transform.localScale = Vector3.one;

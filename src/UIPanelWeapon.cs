@@ -90,7 +90,7 @@ public class UIPanelWeapon : MonoBehaviour
 
     void CreateContent(int i)
     {
-        GameObject newObj = (i == 0) ? m_obContent : Instantiate(m_obContent) as GameObject;
+        GameObject newObj = (i == 0) ? m_obContent : Instantiate(m_obContent);
         newObj.name = i.ToString("D2");
         newObj.transform.parent = m_obContent.transform.parent;
         newObj.transform.localScale = Vector3.one;

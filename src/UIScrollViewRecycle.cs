@@ -251,7 +251,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 			{
 				for(int i = 0; i < m_totalContentsCount; i++)
 				{
-					GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent) as GameObject;
+					GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent);
 					UIScrollViewRecycleContent  cp	= child_dragpanel.GetComponent<UIScrollViewRecycleContent>();
 
 					m_scrollcells.Add(cp);
@@ -273,7 +273,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 			{
 				for(int i = 0; i < m_maxCustomCellExtra; i++)
 				{
-					GameObject cp				= UnityEngine.Object.Instantiate(m_customCell.gameObject) as GameObject;
+					GameObject cp				= UnityEngine.Object.Instantiate(m_customCell.gameObject);
 					cp.SetActive(false);
 					
 					UIScrollViewRecycleCell m_cell	= cp.GetComponent<UIScrollViewRecycleCell>();
@@ -311,7 +311,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 
 				for(int i = 0; i < addCount; i++)
 				{
-					GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent) as GameObject;
+					GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent);
 					UIScrollViewRecycleContent cp	= child_dragpanel.GetComponent<UIScrollViewRecycleContent>();
 
 					m_scrollcells.Add(cp);
@@ -371,7 +371,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 		{
 			for(int i = 0; i < m_totalContentsCount; i++)
 			{
-				GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent) as GameObject;
+				GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent);
 				UIScrollViewRecycleContent  cp	= child_dragpanel.GetComponent<UIScrollViewRecycleContent>();
 				
 				m_scrollcells.Add(cp);
@@ -396,7 +396,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 		{
 			for(int i = 0; i < m_maxCustomCellExtra; i++)
 			{
-				GameObject cp				= UnityEngine.Object.Instantiate(m_customCell.gameObject) as GameObject;
+				GameObject cp				= UnityEngine.Object.Instantiate(m_customCell.gameObject);
 				cp.SetActive(false);
 				
 				UIScrollViewRecycleCell m_cell	= cp.GetComponent<UIScrollViewRecycleCell>();
@@ -442,7 +442,7 @@ public class UIScrollViewRecycle : MonoBehaviour
 		{
 			for(int i = startnum; i < m_totalContentsCount; i++)
 			{
-				GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent) as GameObject;
+				GameObject child_dragpanel			= UnityEngine.Object.Instantiate(m_dragableBlankContent);
 				child_dragpanel.SetActive(true);
 				UIScrollViewRecycleContent  cp	= child_dragpanel.GetComponent<UIScrollViewRecycleContent>();
 				
