@@ -239,14 +239,12 @@ public class UIPanelShopContent : MonoBehaviour
 
     private int GetVideoGoldProb()
     {
-        int rate = 150;
-        return rate;
+        return 150;
     }
 
     private int GetGemGoldProb()
     {
-        int rate = 1000;
-        return rate;
+        return 1000;
     }
 
     private void onVideoGemAdsSuccess()

@@ -186,8 +186,7 @@ public class UIPanelWeaponContent : MonoBehaviour
 		GameDefine.Define.Instance.SetButtonEnable(this.m_btnAddWeapon, flag);
 		if (num > 0)
 		{
-			UILabel nameLabel = this.m_strName;
-			nameLabel.text = nameLabel.text + " Lv" + num.ToString();
+			this.m_strName.text += " Lv" + num.ToString();
 		}
 		this.m_sprMagicStamina.transform.parent.gameObject.SetActive(false);
 	}
@@ -377,18 +376,14 @@ public class UIPanelWeaponContent : MonoBehaviour
 		{
 			GameDefine.BigInteger nextAttPoint = (UIPanelWeapon._reinforceTypeSelect != 0) ? weapon.GetAttPoint(lv + 1) : weapon.GetAttPoint(9);
 			GameDefine.BigInteger nextDefPoint = (UIPanelWeapon._reinforceTypeSelect != 0) ? weapon.GetDefPoint(lv + 1) : weapon.GetDefPoint(9);
-			UILabel attLabel = this.m_strAttPoint;
-			attLabel.text = attLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(nextAttPoint);
-			UILabel defLabel = this.m_strDefPoint;
-			defLabel.text = defLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(nextDefPoint);
+			this.m_strAttPoint.text += " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(nextAttPoint);
+			this.m_strDefPoint.text += " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(nextDefPoint);
 		}
 		else if (num < StaticData.WeaponTable.Instance.GetInfo.Count)
 		{
 			StaticData.iWeapon weapon2 = StaticData.WeaponTable.Instance.GetWeapon(num + 1);
-			UILabel attLabel = this.m_strAttPoint;
-			attLabel.text = attLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(weapon2.GetAttPoint(0));
-			UILabel defLabel = this.m_strDefPoint;
-			defLabel.text = defLabel.text + " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(weapon2.GetDefPoint(0));
+			this.m_strAttPoint.text += " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(weapon2.GetAttPoint(0));
+			this.m_strDefPoint.text += " -> " + GameDefine.Define.Instance.NumberToSpecialUnit(weapon2.GetDefPoint(0));
 		}
 		if (this.m_btnReinforce.activeSelf)
 		{
