@@ -99,7 +99,7 @@ public class UIPanelRuneContent : MonoBehaviour
             StaticData.iRune.SetLv(m_index, lv + 1);
             Define.Instance.save_information("Cf", false);
             Define.Instance.save_information("Ce", false);
-            GameObject ob = GameLobby.Instance.panelLobby.GetTabPanel(1);
+            GameObject ob = GameLobby.Instance.panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Rune);
             ob.GetComponent<UIPanelRune>().Show();
 
             // 룬 강화 횟수 미션
@@ -129,7 +129,7 @@ public class UIPanelRuneContent : MonoBehaviour
             {
                 StaticData.iRune.SetEquip(m_index, 1);
                 Define.Instance.save_information("Ce", false);
-                GameObject ob = GameLobby.Instance.panelLobby.GetTabPanel(1);
+                GameObject ob = GameLobby.Instance.panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Rune);
                 ob.GetComponent<UIPanelRune>().Show();
             }
         }
@@ -142,7 +142,7 @@ public class UIPanelRuneContent : MonoBehaviour
         {
             StaticData.iRune.SetEquip(m_index, 0);
             Define.Instance.save_information("Ce", false);
-            GameObject ob = GameLobby.Instance.panelLobby.GetTabPanel(1);
+            GameObject ob = GameLobby.Instance.panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Rune);
             ob.GetComponent<UIPanelRune>().Show();
         }
     }

@@ -272,7 +272,7 @@ public class UIPanelTutorial : UIPanelBasic
             case 1: //Start Game >>> Shop
                 m_step = 2;
                 m_obMsgBox.SetActive(false);
-                EnableFinger(2, GameLobby.Instance.panelLobby.GetTabMenu(0));
+                EnableFinger(2, GameLobby.Instance.panelLobby.GetTabMenu((int)UIPanelLobby.eTab.Weapon));
                 break;
             case 3: //Shop >>> Exit
                 m_step = 4;
@@ -323,7 +323,7 @@ public class UIPanelTutorial : UIPanelBasic
             case 21:
                 m_step = 22;
                 m_obMsgBox.SetActive(false);
-                EnableFinger(22, GameLobby.Instance.panelLobby.GetTabMenu(3));
+                EnableFinger(22, GameLobby.Instance.panelLobby.GetTabMenu((int)UIPanelLobby.eTab.Relic));
                 GameLobby.Instance.ClosePanelAll();
                 break;
             case 23:
@@ -346,7 +346,7 @@ public class UIPanelTutorial : UIPanelBasic
                 break;
             case 4:
                 {
-                    UIPanelMain panel = GameLobby.Instance.panelLobby.GetTabPanel(5).GetComponent<UIPanelMain>();
+                    UIPanelMain panel = GameLobby.Instance.panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Main).GetComponent<UIPanelMain>();
                     m_step = 5;
                     EnableFinger(5, panel.btnField);
                     break;
@@ -372,11 +372,11 @@ public class UIPanelTutorial : UIPanelBasic
             case 9: //>>> Shop
                 m_step = 10;
                 m_obMsgBox.SetActive(false);
-                EnableFinger(10, GameLobby.Instance.panelLobby.GetTabMenu(0));
+                EnableFinger(10, GameLobby.Instance.panelLobby.GetTabMenu((int)UIPanelLobby.eTab.Weapon));
                 break;
             case 10:
                 {
-                    UIPanelWeapon panel = GameLobby.Instance.panelLobby.GetTabPanel(0).GetComponent<UIPanelWeapon>();
+                    UIPanelWeapon panel = GameLobby.Instance.panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Weapon).GetComponent<UIPanelWeapon>();
                     m_step = 11;
                     m_obMsgBox.SetActive(false);
                     EnableFinger(11, panel.GetContent(0).btnProduction);
@@ -396,7 +396,7 @@ public class UIPanelTutorial : UIPanelBasic
                 break;
             case 14: //Exit >>> Main
                 {
-                    UIPanelMain panel = GameLobby.Instance.panelLobby.GetTabPanel(5).GetComponent<UIPanelMain>();
+                    UIPanelMain panel = GameLobby.Instance.panelLobby.GetTabPanel((int)UIPanelLobby.eTab.Main).GetComponent<UIPanelMain>();
                     m_step = 15;
                     EnableFinger(15, panel.btnBattle);
                     break;
