@@ -207,11 +207,11 @@ public class UIPanelShopContent : MonoBehaviour
         int remainTime = (int)(10*60*1.0 - span.TotalSeconds);
         if (remainTime > 0)
         {
-            int minute = (int)remainTime / 60;
-            int sconds = remainTime - (minute * 60);
+            int minute = remainTime / 60;
+            int seconds = remainTime - (minute * 60);
             if (minute <= 0) minute = 0;
-            if (sconds <= 0) sconds = 0;
-            m_strRemainVideoTime.text = string.Format("{0:00}:{1:00}", minute, sconds);
+            if (seconds <= 0) seconds = 0;
+            m_strRemainVideoTime.text = string.Format("{0:00}:{1:00}", minute, seconds);
         }
         else
         {
@@ -239,14 +239,12 @@ public class UIPanelShopContent : MonoBehaviour
 
     private int GetVideoGoldProb()
     {
-        int rate = 150;
-        return rate;
+        return 150;
     }
 
     private int GetGemGoldProb()
     {
-        int rate = 1000;
-        return rate;
+        return 1000;
     }
 
     private void onVideoGemAdsSuccess()
