@@ -143,7 +143,7 @@ public class UIPanelCompose : UIPanelBasic {
 	public	void SetComposeList() {
 		List<int> collist = new List<int>();
 		// Candidates share the source's idnr and have level 9 or higher, and the source itself is
-		// skipped. The local named slotIdnr holds each slot's idnr.
+		// skipped.
 		long idnr = StaticData.iWeapon.GetIdnr(m_source);
 
 		for( int i=0; i<Define._weaponCount.Int; i++) {
