@@ -61,9 +61,9 @@ public class UIPanelWordMission : UIPanelBasic
         string strState = "Going";
         // info
         StaticData.iMission iMInfo = StaticData.MissionTable.Instance.GetInfo[8];
-        // A state at STATE1 or above wins over the letter count, so a finished mission shows
+        // A state at GetReward or above wins over the letter count, so a finished mission shows
         // RewardComplete even with all letters collected.
-        if (iMInfo.GetState() >= StaticData.iMission.State.STATE1)
+        if (iMInfo.GetState() >= StaticData.iMission.eState.GetReward)
         {
             strState = "RewardComplete";
         }
@@ -137,8 +137,8 @@ public class UIPanelWordMission : UIPanelBasic
         MissionManager.Instance.IncreaseEventCount(8);
 
         // Read after IncreaseEventCount, so a new word is chosen only if the mission is still in
-        // STATE0 after this payout.
-        if (iMInfo.GetState() == StaticData.iMission.State.STATE0)
+        // Going after this payout.
+        if (iMInfo.GetState() == StaticData.iMission.eState.Going)
         {
             StaticData.WordMission.Instance.SelectNewWord();
             GameDefine.Define.Instance.save_information("Bz", false);

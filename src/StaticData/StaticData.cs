@@ -28,7 +28,6 @@ namespace StaticData
         };
         public enum eType { Day = 1 };
         public enum eIndex { IncMat = 0 };
-        public static class State { public const eState STATE0 = eState.Going, STATE1 = eState.GetReward; }
 
         public eState GetState()
         {
