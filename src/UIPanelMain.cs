@@ -161,7 +161,7 @@ public class UIPanelMain : MonoBehaviour {
 
 	void onClickAdventureStart(GameObject go) {
 		if( Define.Instance.isSignedGameCenter() == false ) {
-			string strLocalKey = Define._OSType == eOSType.Andriod ? "LoginGooglePlay" : "LoginGameCenter";
+			string strLocalKey = Define._OSType == eTYPE_OS.ANDROID ? "LoginGooglePlay" : "LoginGameCenter";
 			GameLobby.Instance.ShowTwoButtonMessagebox( Localization.Get( strLocalKey ), onLoginNeedOK );
 			return;
 		}

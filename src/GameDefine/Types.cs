@@ -5,7 +5,6 @@
 namespace GameDefine
 {
     public enum eTYPE_OS { ANDROID, IOS }
-    public static class eOSType { public const eTYPE_OS Andriod = eTYPE_OS.ANDROID; }
     public enum ePaidBufType { ePaidBufType_MagicPower, ePaidBufType_MagicShield, ePaidBufType_MagicTime }
     public static class eCostType { public const int Gold = 0, Gem = 1; }
     public static class ePointType { public const int Percent = 0, Fixed = 1, Time = 2; }
